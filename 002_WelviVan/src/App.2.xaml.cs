@@ -1,12 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 
-using WelviVan.AccountPages;
-using WelviVan.CommunicationPages;
 using WelviVan.Helpers;
 using WelviVan.Models;
 using WelviVan.Resources;
-using WelviVan.StaticFunction;
 
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
@@ -39,11 +36,6 @@ namespace WelviVan
         public static ObservableCollection<TeacherData> TeachersList = new ObservableCollection<TeacherData>();
         public static ObservableCollection<LunchModel> LunchList = new ObservableCollection<LunchModel>();
         public static string LanguagePreference = "en";
-        public App()
-		{
-			InitializeComponent();
-
-        }
 
         internal static View CreateTabHeaderView()
         {

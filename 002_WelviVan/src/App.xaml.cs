@@ -17,8 +17,7 @@ using WelviVan.Views.MainApp;
 using WelviVan.Views.MainApp.Settings;
 using Plugin.Fingerprint;
 using WelviVan.Services;
-using WelviVan.Views.MainApp.Security;
-using WelviVan.Views.Employee.Calendar;
+using ParentNotificationPush = WelviVan.Helpers.EventsCommon.ParentDashBoardEvents;
 
 namespace WelviVan
 {
@@ -76,6 +75,8 @@ namespace WelviVan
             try
             {
                 InitializeComponent();
+                // The tab header template of the container pages, built in code.
+                Resources["orangeControlTemplate"] = new ControlTemplate(CreateTabHeaderView);
                 // Retrieve PCL Class.
                 this.REST = DependencyService.Get<RESTModel>(DependencyFetchTarget.GlobalInstance);
 
@@ -111,7 +112,7 @@ namespace WelviVan
                 case ParentNotificationPush.AttendanceAlert:
                     await mainPage.NavigateFromMenu((int)HomePages.Attendance);
                     break;
-                case ParentNotificationPush.MissingScoresAlert:
+                case ParentNotificationPush.MissingScores:
                 case ParentNotificationPush.LateScoresAlert:
                 case ParentNotificationPush.GradeAlert:
                     await mainPage.NavigateFromMenu((int) HomePages.Grades);
@@ -120,9 +121,9 @@ namespace WelviVan
                 case ParentNotificationPush.LunchMenuEvent:
                     await mainPage.NavigateFromMenu((int) HomePages.Menu);
                     break;
-                // GeneralPush and any unrecognised type both open the notification list, so new
-                // server-side types still land somewhere.
-                case ParentNotificationPush.GeneralPush:
+                // PushNotification and any unrecognised type both open the notification list, so
+                // new server-side types still land somewhere.
+                case ParentNotificationPush.PushNotification:
                 default:
                     await mainPage.NavigateFromMenu((int) HomePages.Notification);
                     break;

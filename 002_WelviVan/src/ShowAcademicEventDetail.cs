@@ -1,11 +1,12 @@
 using WelviVan.Style;
 using System;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Enums;
 using Xamarin.Forms;
 using WelviVan.Helpers;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Animations;
-using WelviVan.App;
+using static WelviVan.App;
 
 namespace WelviVan
 {

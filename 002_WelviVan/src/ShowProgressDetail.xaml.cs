@@ -77,7 +77,7 @@ namespace WelviVan
 
             Label lbl_CourseInfo = new Label
             {
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                 FontFamily = Helpers.Styles.ZENRETIXFontFmaily(),
             };
             lbl_CourseInfo.TextColor = Helpers.Styles.ZENRETIX_Black;
@@ -88,7 +88,7 @@ namespace WelviVan
             // stays in view.
             Label lbl_Teacher = new Label
             {
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Medium),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Medium),
                 FontFamily = Helpers.Styles.ZENRETIXFontFmaily(),
                 MaxLines = 2,
                 LineBreakMode = LineBreakMode.TailTruncation,
@@ -100,7 +100,7 @@ namespace WelviVan
             {
                 TextColor = Helpers.Styles.ZENRETIX_Link_Color,
                 HorizontalTextAlignment = TextAlignment.Start,
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Medium),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Medium),
                 FontAttributes = FontAttributes.Bold,
                 Text = TeacherEmail
             };

@@ -86,7 +86,7 @@ namespace WelviVan
 
             Label lbl_TeacherName = new Label
             {
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                 FontFamily = Helpers.Styles.ZENRETIXFontFmaily()
             };
             lbl_TeacherName.TextColor = Helpers.Styles.ZENRETIX_Black;
@@ -96,7 +96,7 @@ namespace WelviVan
 
             Label lbl_Email = new Label
             {
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                 FontFamily = Helpers.Styles.ZENRETIXFontFmaily()
             };
             lbl_Email.TextColor = Helpers.Styles.ZENRETIX_Link_Color;
@@ -151,7 +151,7 @@ namespace WelviVan
 
             Label lbl_CourseInfo = new Label
             {
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                 FontFamily = Helpers.Styles.ZENRETIXFontFmaily()
             };
             lbl_CourseInfo.TextColor = Helpers.Styles.ZENRETIX_Black;

@@ -1,11 +1,8 @@
 using System;
 using WelviVan.Style;
-using WelviVan.Style.Converters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WelviVan.Helpers;
-using WelviVan.Controls;
-using WelviVan.State;
 using WelviVan.Services;
 using FFImageLoading.Forms;
 

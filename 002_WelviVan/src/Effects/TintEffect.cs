@@ -15,5 +15,7 @@ namespace WelviVan.Effects
         /// side.
         /// </summary>
         public TintEffect() : base($"{GroupName}.TintEffect") { }
+
+        public Color TintColor { get; set; }
     }
 }

@@ -69,34 +69,12 @@ namespace WelviVan.Helpers
 
         }        
         /// <summary>
-        /// Implements the Telerik IAppointment interface. The extra fields carry teacher, course
-        /// and event data for the dashboard.
-        /// </summary>
-        public class DashBoardEvents : IAppointment
-        {
-            public string Title { get; set; }
-            public DateTime StartDate { get; set; }
-            public DateTime EndDate { get; set; }
-            public bool IsAllDay { get; set; }
-            public string Detail { get; set; }
-            public string Location { get; set; }
-            public IRecurrenceRule RecurrenceRule { get; set; }
-            public string ImageType { get; set; }
-            public string dateTimeStr { get; set; }
-            public int eventID { get; set; }
-            public string TeacherName { get; set; }
-            public string TeacherEmailAddress { get; set; }
-
-
-            public string CourseName { get; set; }
-        }
-        /// <summary>
         /// Response shape: a status code plus the array in dt_Data.
         /// </summary>
         public class ActivityItems
         {
             public string statusCode { get; set; }
-            public ActivitiesEvents[] dt_Data { get; set; }
+            public ActivitiesModel[] dt_Data { get; set; }
         }
         public class ActivityEventsData
         {
@@ -106,18 +84,6 @@ namespace WelviVan.Helpers
             public bool IsAllDay { get; set; }
             public string Detail { get; set; }
             public string Location { get; set; }
-            public string ImageType { get; set; }
-            public int EventType { get; set; }
-        }
-        public class ActivitiesEvents : IAppointment
-        {
-            public string Title { get; set; }
-            public DateTime StartDate { get; set; }
-            public DateTime EndDate { get; set; }
-            public bool IsAllDay { get; set; }
-            public string Detail { get; set; }
-            public string Location { get; set; }
-            public IRecurrenceRule RecurrenceRule { get; set; }
             public string ImageType { get; set; }
             public int EventType { get; set; }
         }
@@ -163,7 +129,7 @@ namespace WelviVan.Helpers
         /// <summary>
         /// Returns null when the status check fails or there are no events.
         /// </summary>
-        public static async Task<ActivitiesEvents[]> GetStudentActivityEvents(string sturefNum, string buildingNum)
+        public static async Task<ActivitiesModel[]> GetStudentActivityEvents(string sturefNum, string buildingNum)
         {
             RESTModel REST = DependencyService.Get<RESTModel>(DependencyFetchTarget.GlobalInstance);
             var paramsToSend = new List<KeyValuePair<string, string>>();

@@ -92,6 +92,33 @@ namespace WelviVan.Helpers
         }
         #endregion
 
+        const string DirectoryUrlKey = "DirectoryUrl_Key";
+
+        /// <summary>
+        /// Host of the district directory that turns a school PIN into the site's host; a bare
+        /// host like SiteUrlToken.
+        /// </summary>
+        private static string directoryUrlToken = string.Empty;
+
+        public static string DirectoryUrlToken
+        {
+            get { return AppSettings.GetValueOrDefault(DirectoryUrlKey, directoryUrlToken); }
+            set { AppSettings.AddOrUpdateValue(DirectoryUrlKey, value); }
+        }
+
+        const string PaymentGatewayUrlKey = "PaymentGatewayUrl_Key";
+
+        /// <summary>
+        /// Full URL of the payment gateway's token call.
+        /// </summary>
+        private static string paymentGatewayUrlToken = "https://api.paymentspring.com/api/v1/tokens/jsonp";
+
+        public static string PaymentGatewayUrlToken
+        {
+            get { return AppSettings.GetValueOrDefault(PaymentGatewayUrlKey, paymentGatewayUrlToken); }
+            set { AppSettings.AddOrUpdateValue(PaymentGatewayUrlKey, value); }
+        }
+
         const string ClientNumberKey = "ClientNumber_Key";
 
         private static string clientNumberToken = string.Empty;

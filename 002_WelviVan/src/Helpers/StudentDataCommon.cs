@@ -11,7 +11,6 @@ using WelviVan.Style;
 using WelviVan.Views;
 using ImageCircle.Forms.Plugin.Abstractions;
 using System.IO;
-using WelviVan.Models.Analytics;
 using Microsoft.AppCenter.Analytics;
 namespace WelviVan.Helpers
 {

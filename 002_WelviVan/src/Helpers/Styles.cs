@@ -65,7 +65,7 @@ namespace WelviVan.Helpers
         /// platform takes a rooted path with the family "Roboto". Bold swaps only the file, not the
         /// lookup rule.
         /// </summary>
-        public static string ZENRETIXFontFmaily(bool isBold)
+        public static string ZENRETIXFontFmaily(bool isBold = false)
         {
             string returnData = Device.RuntimePlatform == Device.iOS ? "Roboto-Regular" : Device.RuntimePlatform == Device.Android ? "Fonts/Roboto-Regular.ttf#Roboto-Regular" : "/Fonts/Roboto-Regular.ttf#Roboto";
             if (isBold)

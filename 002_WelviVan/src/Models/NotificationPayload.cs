@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using ParentNotificationPush = WelviVan.Helpers.EventsCommon.ParentDashBoardEvents;
 
 namespace WelviVan.Models
 {

@@ -22,7 +22,7 @@ namespace WelviVan.Views
         Label lbl_NoItems;
         ObservableCollection<IAssignmentEvents> Events;
 
-        public AssignemntEvents[] StuAssignmentData = null;
+        public AssignemntModel[] StuAssignmentData = null;
 
         ListView EventListView;
         Helpers.WaitingOverlay waitingOverlay;
@@ -396,7 +396,7 @@ namespace WelviVan.Views
             // assignments from an earlier student or an earlier load.
             if (StuAssignmentData != null)
             {
-                foreach (AssignemntEvents caidt in StuAssignmentData)
+                foreach (AssignemntModel caidt in StuAssignmentData)
                 {
                     string sScore;
                     // A non-empty ScoreDisplay means the assignment has been scored. sScore is

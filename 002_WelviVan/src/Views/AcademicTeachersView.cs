@@ -1,7 +1,6 @@
 using WelviVan.Helpers;
 using WelviVan.Style;
 using WelviVan.Views.MainApp.MainStudentPages.Academics;
-using WelviVan.Views.MainApp.MainStudentPages.Announcements;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -57,7 +56,7 @@ namespace WelviVan.Views
                 TextColor = Styles.ZENRETIX_Black,
                 LineBreakMode = LineBreakMode.WordWrap,
                 HorizontalTextAlignment = TextAlignment.Center,
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Medium),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Medium),
                 FontAttributes=FontAttributes.Bold,
                 FontFamily = Styles.ZENRETIXFontFmaily(true)
             };
@@ -69,7 +68,7 @@ namespace WelviVan.Views
                 BackgroundColor = Color.White,
                 FontAttributes = FontAttributes.Bold,
                 HorizontalOptions = LayoutOptions.StartAndExpand,
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Small),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Small),
                 FontFamily = Styles.ZENRETIXFontFmaily(true),
                 Text = "No Teachers published.",
             };
@@ -95,7 +94,7 @@ namespace WelviVan.Views
             };
 
             // Rows grow from 105 to 150 only when both screen sides exceed the large-screen size.
-            if (App.ScreenWidth > Style.SizeHelper.LargeScreen && App.ScreenHeight > Style.SizeHelper.LargeScreen)
+            if (App.ScreenWidth > WelviVan.Style.SizeHelper.LargeScreen && App.ScreenHeight > WelviVan.Style.SizeHelper.LargeScreen)
             {
                 TeacherListView.RowHeight = 150;
             }

@@ -20,7 +20,7 @@ namespace WelviVan.Views
         ListView EventListView;
         WaitingOverlay waitingOverlay = new WaitingOverlay();
         RadCalendar calendar;
-        ActivitiesEvents[] StuActivityData;
+        ActivitiesModel[] StuActivityData;
 
         public ActivitiesEventCal()
         {
@@ -177,7 +177,7 @@ namespace WelviVan.Views
 
             // The fresh, empty collection is bound before filtering so the previous day's rows are
             // cleared even when no data has loaded yet.
-            var list = new ObservableCollection<ActivitiesEvents>();
+            var list = new ObservableCollection<ActivitiesModel>();
             EventListView.ItemsSource = list;
 
             // StuActivityData stays null until the first load finishes; with null the list stays
@@ -393,7 +393,7 @@ namespace WelviVan.Views
                     // On a failed or empty load an empty array replaces null, so the calendar
                     // clears old marks and today's list shows the empty-state label instead of the
                     // previous student's entries.
-                    StuActivityData = new ActivitiesEvents[0];
+                    StuActivityData = new ActivitiesModel[0];
                     calendar.AppointmentsSource = StuActivityData;
                     calendar.SelectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
                 }
@@ -409,7 +409,7 @@ namespace WelviVan.Views
             waitingOverlay.ShowLoading();
             // Deselection also raises ItemSelected with a null item; it returns early so the
             // overlay shown above is hidden again.
-            var activityData = e.SelectedItem as ActivitiesEvents;
+            var activityData = e.SelectedItem as ActivitiesModel;
             if (activityData == null)
             {
                 waitingOverlay.HideLoading();
@@ -425,7 +425,7 @@ namespace WelviVan.Views
 
     /// <summary>
     /// A list row with the icon on the left and date, title and detail stacked on the right, all
-    /// bound to ActivitiesEvents properties by name.
+    /// bound to ActivitiesModel properties by name.
     /// </summary>
     public class ActivityEventListItemTemplate : ViewCell
     {

@@ -67,7 +67,7 @@ namespace WelviVan.Views
         {
 
             // Shown modally, so school settings cover this page until they are dismissed.
-            Navigation.PushModalAsync(new SchoolsSettings());
+            Navigation.PushModalAsync(new MainApp.Settings.SchoolSettingPage());
         }
     }
 }

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using WelviVan.Views.MainApp.MainStudentPages;
-using WelviVan.Views.MainApp.MainStudentPages.Activities;
 using WelviVan.Views.MainApp.MainStudentPages.More;
 using WelviVan.Views.MainApp.MainStudentPages.More.Settings;
 using WelviVan.Helpers;
@@ -9,11 +8,7 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using WelviVan.Style;
 using FFImageLoading;
 using WelviVan.Views.MainApp.MainStudentPages.More.School101;
-using WelviVan.Views.MainApp.MainStudentPages.More.Settings.PickStudentPages;
-using WelviVan.Views.MainApp.MainStudentPages.More.School101.Students;
-using WelviVan.Views.MainApp.MainStudentPages.More.Settings.FamilyPages;
 using System.Net.Http;
-using WelviVan.Views.MainApp.MainStudentPages.Attendance;
 using WelviVan.Views.MainApp.MainStudentPages.More.Quick_Links;
 using WelviVan.Views.MainApp.MainStudentPages.More.Lunch;
 

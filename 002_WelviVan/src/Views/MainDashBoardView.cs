@@ -169,7 +169,7 @@ namespace WelviVan.Views
             // The overlay covers the list while the server calls run and the popup opens, and each
             // return path must hide it again.
             waitingOverlay.ShowLoading();
-            EventsCommon.DashBoardEvents eventData = e.SelectedItem as EventsCommon.DashBoardEvents;
+            EventModel eventData = e.SelectedItem as EventModel;
 
             // A null SelectedItem arrives when the selection is cleared; the overlay is hidden so
             // it does not stay on screen.
@@ -212,12 +212,12 @@ namespace WelviVan.Views
         /// <summary>
         /// Loads the dashboard events of the selected student, the system wide messages and the unread push messages
         /// </summary>
-        public ObservableCollection<EventsCommon.DashBoardEvents> LoadDashBoardEvents()
+        public ObservableCollection<EventModel> LoadDashBoardEvents()
         {
 
             waitingOverlay.ShowLoading();
 
-            ObservableCollection<EventsCommon.DashBoardEvents> dashBoardEvent = new ObservableCollection<EventsCommon.DashBoardEvents>();
+            ObservableCollection<EventModel> dashBoardEvent = new ObservableCollection<EventModel>();
 
             // Events with a student reference are shown only for the currently selected child;
             // events with no reference are school-wide and shown for every child.
@@ -228,7 +228,7 @@ namespace WelviVan.Views
                     //displays the item for the correct student
                     if (Convert.ToInt64(EventsElm.StuRefNum) == App.pStudentsOfParent[App.pStuIndex].StuRefNum)
                     {
-                        EventsCommon.DashBoardEvents dashBoardEvents = new EventsCommon.DashBoardEvents();
+                        EventModel dashBoardEvents = new EventModel();
                         dashBoardEvents.Title = EventsElm.Title;
                         dashBoardEvents.Detail = EventsElm.Detail;
                         // A missing location becomes an empty string so the detail popup never
@@ -251,7 +251,7 @@ namespace WelviVan.Views
                 }
                 else
                 {   //display system wide messages for all student
-                    EventsCommon.DashBoardEvents dashBoardEvents = new EventsCommon.DashBoardEvents();
+                    EventModel dashBoardEvents = new EventModel();
                     dashBoardEvents.Title = EventsElm.Title;
                     dashBoardEvents.Detail = EventsElm.Detail;
                     if(EventsElm.Location != null){
@@ -276,7 +276,7 @@ namespace WelviVan.Views
             {
                 foreach (PushMessages pushMessagesElement in App.UnReadPushMessages)
                 {
-                    EventsCommon.DashBoardEvents dashBoardEvents = new EventsCommon.DashBoardEvents();
+                    EventModel dashBoardEvents = new EventModel();
                     dashBoardEvents.Title = pushMessagesElement.title;
                     dashBoardEvents.Detail = pushMessagesElement.message;
                     dashBoardEvents.Location = "";
@@ -298,7 +298,7 @@ namespace WelviVan.Views
             // All cards are sorted newest first by StartDate across events, system messages and
             // push messages together; for push cards StartDate is the notification's UpdateDate,
             // so a notification updated today sorts above an event that started yesterday.
-            dashBoardEvent = new ObservableCollection<EventsCommon.DashBoardEvents>(dashBoardEvent.OrderByDescending(x => x.StartDate).ToList());
+            dashBoardEvent = new ObservableCollection<EventModel>(dashBoardEvent.OrderByDescending(x => x.StartDate).ToList());
 
             waitingOverlay.HideLoading();
 

@@ -1,5 +1,5 @@
 using WelviVan.Helpers;
-using Style;
+using WelviVan.Style;
 using Xamarin.Forms;
 
 namespace WelviVan.Views

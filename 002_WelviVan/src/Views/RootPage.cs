@@ -1,7 +1,5 @@
 using Xamarin.Forms;
-using WelviVan.Menu;
 using WelviVan.ViewModels;
-using WelviVan.Model;
 using WelviVan.Style;
 using WelviVan.Resources;
 using WelviVan.Helpers;

@@ -4,7 +4,6 @@ using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using SQLite;
-using WelviVan.Model;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using WelviVan.Style;

@@ -18,21 +18,22 @@ namespace WelviVan.WebService
 
 
         /// <summary>
-        /// Returns null without sending anything when the site address or login key is empty, and
-        /// also on any failure, so callers must check for null before casting to T.
+        /// Returns null without sending anything when the site address or (with useAuth) the login
+        /// key is empty, and also on any failure, so callers must check for null. siteUrl, when
+        /// given, replaces the saved site address; useAuth false sends no login key.
         /// </summary>
-        public static async Task<object> GetJSON<T>(string webmethod, List<KeyValuePair<string, string>> postData)
+        public static async Task<T> GetJSON<T>(string webmethod, List<KeyValuePair<string, string>> postData, string siteUrl = null, bool useAuth = true)
         {
-            object responseData = null;
+            T responseData = default;
             using (var client = new HttpClient())
             {
                 // The saved site address is a host with no scheme; the https prefix and the
                 // service path are added around it.
-                var SITE_URL = Settings.SiteUrlToken.ToString();
+                var SITE_URL = siteUrl ?? Settings.SiteUrlToken.ToString();
                 if (!string.IsNullOrEmpty(SITE_URL))
                 {
                     String URL = https + SITE_URL + serviceAddress;
-                    if (!string.IsNullOrEmpty(SITE_URL) && !string.IsNullOrEmpty(Settings.AuthLoginKeyToken))
+                    if (!string.IsNullOrEmpty(SITE_URL) && (!useAuth || !string.IsNullOrEmpty(Settings.AuthLoginKeyToken)))
                     {
                         String authKey = Settings.AuthLoginKeyToken;
 
@@ -41,7 +42,8 @@ namespace WelviVan.WebService
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                         // Sends the saved login key as the Authorization header value, under the
                         // scheme name "Authorization".
-                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Authorization", authKey);
+                        if (useAuth)
+                            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Authorization", authKey);
 
                         var content = new FormUrlEncodedContent(postData);
                         // A request slower than 30 seconds is cancelled, and that is handled like

@@ -1,7 +1,5 @@
-using WelviVan.Controls;
 using WelviVan.Models;
 using WelviVan.Resources;
-using WelviVan.Resources.Progress;
 using WelviVan.Services;
 using WelviVan.Views.MainApp.Dashboard;
 using System;

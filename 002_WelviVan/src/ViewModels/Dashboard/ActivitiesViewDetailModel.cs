@@ -1,5 +1,4 @@
 using WelviVan.Models;
-using WelviVan.Views.PopUPWindows;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Net.Http;

@@ -12,9 +12,6 @@ using WelviVan.Models;
 using WelviVan.Helpers;
 using WelviVan.Resources;
 using Acr.UserDialogs;
-using WelviVan.Views.MainApp.Dashboard.Menu;
-using WelviVan.Services.Interface;
-using WelviVan.Interfaces;
 
 namespace WelviVan.ViewModels.Dashboard
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using WelviVan.Models;
-using WelviVan.Views.Lunch;
 using Xamarin.Forms;
 
 namespace WelviVan.ViewModels.Lunch
@@ -1015,7 +1014,7 @@ namespace WelviVan.ViewModels.Lunch
 
                     RESTModel restretToken = DependencyService.Resolve<RESTModel>();
 
-                    Token RegetTokennew = await restretToken.SendJSON<Token>("https://api.paymentspring.com/api/v1/tokens/jsonp", credcardValues);
+                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
                     // The service reports a failure through errors, and only the first entry is
                     // shown. The flag is cleared so SubmitPayment shows no success.
                     if (RegetTokennew.errors != null)
@@ -1045,7 +1044,7 @@ namespace WelviVan.ViewModels.Lunch
 
                     RESTModel restretToken = DependencyService.Resolve<RESTModel>();
 
-                    Token RegetTokennew = await restretToken.SendJSON<Token>("https://api.paymentspring.com/api/v1/tokens/jsonp", values);
+                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
                     if (RegetTokennew.errors != null)
                     {
                         var code = RegetTokennew.errors[0].code;
@@ -1187,7 +1186,7 @@ namespace WelviVan.ViewModels.Lunch
                     credcardValues.Add("card_owner_name", holderName);
 
                     RESTModel restretToken = DependencyService.Resolve<RESTModel>();
-                    Token RegetTokennew = await restretToken.SendJSON<Token>("https://api.paymentspring.com/api/v1/tokens/jsonp", credcardValues);
+                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
 
                     if (RegetTokennew.errors != null)
                     {
@@ -1213,7 +1212,7 @@ namespace WelviVan.ViewModels.Lunch
                     values.Add("bank_account_type", accountType2);
 
                     RESTModel restretToken = DependencyService.Resolve<RESTModel>();
-                    Token RegetTokennew = await restretToken.SendJSON<Token>("https://api.paymentspring.com/api/v1/tokens/jsonp", values);
+                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
 
                     if (RegetTokennew.errors != null)
 

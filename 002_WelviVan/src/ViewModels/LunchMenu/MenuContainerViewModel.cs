@@ -1,4 +1,3 @@
-using WelviVan.Framework;
 using WelviVan.Models;
 using System;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using WelviVan.Base.ViewModels;
 using WelviVan.Helpers;
 using WelviVan.Models;
 using System;

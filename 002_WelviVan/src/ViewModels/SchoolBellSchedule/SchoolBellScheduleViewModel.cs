@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using WelviVan.Base.ViewModels;
 using WelviVan.Helpers;
 using WelviVan.Models;
 using WelviVan.Resources;

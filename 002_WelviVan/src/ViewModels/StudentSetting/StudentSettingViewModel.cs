@@ -1,7 +1,6 @@
 using WelviVan.Models;
-using WelviVan.MvvmHelpers;
 using WelviVan.Services;
-using WelviVan.Views.MainApp.MainStudentPages.More.Settings.Settings_View;
+using static WelviVan.Views.MainApp.MainStudentPages.More.Settings.Settings_View;
 using WelviVan.WebService;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;

@@ -23,9 +23,9 @@ namespace WelviVan.Views.MainApp.Base
             base.OnAppearing();
         }
 
-        public virtual void ConfigureNavigationView(bool allowsStudentSelection = false, string title = "")
+        public virtual void ConfigureNavigationView(bool allowStudentSelection = false, string title = "")
         {
-            CustomNavigationView view = new CustomNavigationView(new NavControlViewModel(this, title, allowsStudentSelection))
+            CustomNavigationView view = new CustomNavigationView(new NavControlViewModel(this, title, allowStudentSelection))
             {
                 HeightRequest = 44,
                 WidthRequest = 300,

@@ -65,7 +65,7 @@ namespace WelviVan.Views.MainApp.Dashboard
         {
             // The title passed in is always replaced, so this page shows the ActivityInfo resource
             // text whatever a caller supplies.
-            title = Resources.AppResources.ActivityInfo;
+            title = WelviVan.Resources.AppResources.ActivityInfo;
             base.ConfigureNavigationView(allowsStudentSelection, title);
         }
     }

@@ -42,9 +42,9 @@ namespace WelviVan.Views.MainApp.Dashboard {
             dayStack.SetBinding(VisualElement.BackgroundColorProperty, day + ".StackBgColor");
 
             var tap = new TapGestureRecognizer();
-            // The command comes from the element named "CarouselViewControl", so a tap works only
-            // while that element exists and has a binding context offering WeekCommand.
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.WeekCommand", source: FindByName("CarouselViewControl")));
+            // The command comes from the CarouselViewControl field, so a tap works only while that
+            // element exists and has a binding context offering WeekCommand.
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.WeekCommand", source: CarouselViewControl));
             // A plain string path binds to a property of the current binding context, so the
             // parameter is the value of the day's property and not the day name.
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, day);
@@ -88,12 +88,12 @@ namespace WelviVan.Views.MainApp.Dashboard {
         /// Looks in the page's resources first, then the application's; returns null when the key
         /// is missing or the value is not a Style.
         /// </summary>
-        private Style FindStaticStyle(string key) {
+        private Xamarin.Forms.Style FindStaticStyle(string key) {
             if (Resources != null && Resources.TryGetValue(key, out var value)) {
-                return value as Style;
+                return value as Xamarin.Forms.Style;
             }
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value)) {
-                return value as Style;
+                return value as Xamarin.Forms.Style;
             }
             return null;
         }

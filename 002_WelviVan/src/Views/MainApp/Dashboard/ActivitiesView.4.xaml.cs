@@ -84,17 +84,17 @@ namespace WelviVan.Views.MainApp.Dashboard
         /// Page resources are searched before application resources, so a page-level style with the
         /// same key wins; a missing key throws instead of leaving the control unstyled.
         /// </summary>
-        private Style FindStyle(string key)
+        private Xamarin.Forms.Style FindStyle(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
             {
                 // The cast throws if the resource under this key is not a Style.
-                return (Style)value;
+                return (Xamarin.Forms.Style)value;
             }
 
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
             {
-                return (Style)value;
+                return (Xamarin.Forms.Style)value;
             }
 
             throw new KeyNotFoundException("StaticResource not found for key " + key);

@@ -87,7 +87,7 @@ namespace WelviVan.Views.MainApp.Dashboard
                                 Text = AppResources.Activities,
                                 TextColor = Xamarin.Forms.Color.White,
                                 FontSize = Styles.ToolBarFontSize,
-                                FontFamily = Styles.FontFamilySecondaryBold
+                                FontFamily = Styles.ZENRETIXFontFmaily(true)
                             },
                         }
                     },

@@ -7,7 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WelviVan.ViewModels.Dashboard;
 using WelviVan.Views.MainApp.Base;
-using WelviVan.Helpers.EventsCommon;
+using static WelviVan.Helpers.EventsCommon;
 using System.ComponentModel;
 using WelviVan.Models;
 using Microsoft.AppCenter.Crashes;
@@ -67,7 +67,7 @@ namespace WelviVan.Views.MainApp.Dashboard
             // Caller arguments are ignored: this page never allows student selection and always
             // uses the event info title.
             allowsStudentSelection = false;
-            title = Resources.AppResources.EventInfo;
+            title = WelviVan.Resources.AppResources.EventInfo;
             base.ConfigureNavigationView(allowsStudentSelection, title);
         }
 

@@ -76,7 +76,7 @@ namespace WelviVan.Views.MainApp.Dashboard
             {
                 // The flag is set before the dialog is awaited, so a second OnAppearing during the
                 // dialog does not offer the prompt again.
-                Settings.BiometricsPrompt = true;
+                Helpers.Settings.BiometricsPrompt = true;
 
                 var result = await DisplayAlert("Use Biometrics", "Use biometrics to avoid entering your username and password.", "OK", "Cancel");
 
@@ -86,7 +86,7 @@ namespace WelviVan.Views.MainApp.Dashboard
                 }
                 else
                 {
-                    Settings.IsEnrolledInBiometrics = false;
+                    Helpers.Settings.IsEnrolledInBiometrics = false;
                 }
             }
         }
@@ -129,7 +129,7 @@ namespace WelviVan.Views.MainApp.Dashboard
             var result = await CrossFingerprint.Current.AuthenticateAsync(request);
 
             // A failed or cancelled scan stores false, so only a successful scan enrolls.
-            Settings.IsEnrolledInBiometrics = result.Authenticated;
+            Helpers.Settings.IsEnrolledInBiometrics = result.Authenticated;
         }
 
         void listView_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)

@@ -1,17 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WelviVan.Entities;
-using WelviVan.Helpers.ApiConfigFilters;
 using WelviVan.Helpers;
-using WelviVan.Entities.API;
-using WelviVan.Helpers.ApiParameters;
 using Newtonsoft.Json;
-using WelviVan.Dialogs;
-using WelviVan.ViewModels.CheckIn;
 using WelviVan.Views.MainApp.Base;
 using Xamarin.Essentials;
 using WelviVan.Services;
-using WelviVan.Views.MainApp.FamilyPages.Login;
 
 namespace WelviVan.Views.MainApp.Login
 {

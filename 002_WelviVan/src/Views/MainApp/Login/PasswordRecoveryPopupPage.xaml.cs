@@ -113,7 +113,7 @@ namespace WelviVan.Views.MainApp.Login
 
             List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>();
             // The site token tells the server which school site the email belongs to.
-            values.Add(new KeyValuePair<string, string>("siteUrl", Settings.SiteUrlToken.ToString()));
+            values.Add(new KeyValuePair<string, string>("siteUrl", Helpers.Settings.SiteUrlToken.ToString()));
             values.Add(new KeyValuePair<string, string>("lastName", txt_lastname));
             values.Add(new KeyValuePair<string, string>("emailAddress", txt_Email));
 

@@ -1,5 +1,3 @@
-using WelviVan.DisplayAlert;
-using WelviVan.Dropdowns;
 using WelviVan.Views.MainApp.Base;
 using Plugin.Fingerprint.Abstractions;
 using Xamarin.Forms;

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelviVan.Views.MainApp.NotificationSetting
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificationSettingView : Base.BaseContentPage
     {
         private Switch switchtouch;
@@ -73,7 +72,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
             accountHeader.Children.Add(new Label
             {
                 Text = Translate("AccountSettings"),
-                Style = (Style)GetResource("AlertDetailTitle")
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailTitle")
             });
             settingsGrid.Children.Add(accountHeader);
 
@@ -115,7 +114,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
             studentLayout.Children.Add(new Label
             {
                 Text = Translate("StudentNotificationSettings"),
-                Style = (Style)GetResource("AlertDetailTitle"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailTitle"),
                 Margin = new Thickness(0, 40, 0, 21)
             });
 
@@ -127,14 +126,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
             };
             listView.SetBinding(ListView.ItemsSourceProperty, "StudentList", BindingMode.TwoWay);
             listView.SetBinding(ListView.SelectedItemProperty, "SelectedStudent", BindingMode.TwoWay);
-            var studentTemplate = new DataTemplate();
-            var studentTemplateLoader = new StudentTemplateLoader
-            {
-                parentValues = new object[] { studentTemplate, listView, studentLayout, rootGrid, this },
-                root = this
-            };
-            ((Xamarin.Forms.Internals.IDataTemplate)studentTemplate).LoadTemplate = studentTemplateLoader.LoadDataTemplate;
-            listView.ItemTemplate = studentTemplate;
+            SetStudentTemplate();
             studentLayout.Children.Add(listView);
 
             rootGrid.Children.Add(studentLayout);
@@ -147,7 +139,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
             var image = new Image
             {
                 Source = ImageSource.FromFile(source),
-                Style = (Style)GetResource("SettingsImage")
+                Style = (Xamarin.Forms.Style)GetResource("SettingsImage")
             };
             Grid.SetRow(image, row);
             Grid.SetColumn(image, 0);
@@ -174,7 +166,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
             layout.Children.Add(new Label
             {
                 Text = Translate(textKey),
-                Style = (Style)GetResource("SettingsTitleStyle")
+                Style = (Xamarin.Forms.Style)GetResource("SettingsTitleStyle")
             });
             return layout;
         }
@@ -221,7 +213,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
         {
             var divider = new Label
             {
-                Style = (Style)GetResource("AlertDetailDivideLine"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailDivideLine"),
                 Margin = new Thickness(0, 10)
             };
             Grid.SetRow(divider, row);

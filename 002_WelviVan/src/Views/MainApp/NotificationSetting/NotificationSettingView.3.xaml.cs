@@ -11,15 +11,11 @@ namespace WelviVan.Views.MainApp.NotificationSetting
     public partial class NotificationSettingView : BaseContentPage
     {
         /// <summary>
-        /// Page for the notification settings; the code here only builds the student list's row
-        /// template, the switches come from the XAML.
+        /// Builds the student list's row template; InitializeComponent calls it once listView
+        /// exists.
         /// </summary>
-        public NotificationSettingView()
+        private void SetStudentTemplate()
         {
-            // Must run first so that listView, declared in the XAML, exists before its
-            // ItemTemplate is set.
-            InitializeComponent();
-
             //Data Template
             listView.ItemTemplate = new DataTemplate(() =>
             {
@@ -63,7 +59,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
 
                 var label = new Label
                 {
-                    Style = (Style)Application.Current.Resources["CourseInfo"],
+                    Style = (Xamarin.Forms.Style)Application.Current.Resources["CourseInfo"],
                     FontSize = Convert.ToDouble("20"),
                     CharacterSpacing = 0,
                     VerticalOptions = LayoutOptions.CenterAndExpand
@@ -75,7 +71,7 @@ namespace WelviVan.Views.MainApp.NotificationSetting
                 // A label styled as a divider line, drawn under each student row.
                 var divideLine = new Label
                 {
-                    Style = (Style)Application.Current.Resources["AlertDetailDivideLine"],
+                    Style = (Xamarin.Forms.Style)Application.Current.Resources["AlertDetailDivideLine"],
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Margin = new Thickness(0, 20, 0, 0)
                 };

@@ -6,7 +6,6 @@ using WelviVan.Models;
 using WelviVan.Resources;
 using WelviVan.Views.MainApp.Base;
 using WelviVan.Views.MainApp.Login;
-using WelviVan.Views.MainApp.MyAccount;
 using System.Threading.Tasks;
 using WelviVan.ViewModels.NotificationSetting;
 using WelviVan.Services;
@@ -66,15 +65,15 @@ namespace WelviVan.Views.MainApp.NotificationSetting
         /// </summary>
         async void ResetSchoolPinCode_Tapped(object sender, EventArgs e)
         {
-            Settings.ClientNumberToken = string.Empty;
-            Settings.SchoolNameToken = string.Empty;
-            Settings.SchoolAddressToken = string.Empty;
-            Settings.SchoolCSZToken = string.Empty;
-            Settings.SchoolPinToken = string.Empty;
-            Settings.IsEnrolledInBiometrics = false;
-            Settings.ShouldShowBioMetricPrompt = false;
-            Settings.BiometricsPrompt = false;
-            Settings.UserCredentials = new UserCredentials();
+            Helpers.Settings.ClientNumberToken = string.Empty;
+            Helpers.Settings.SchoolNameToken = string.Empty;
+            Helpers.Settings.SchoolAddressToken = string.Empty;
+            Helpers.Settings.SchoolCSZToken = string.Empty;
+            Helpers.Settings.SchoolPinToken = string.Empty;
+            Helpers.Settings.IsEnrolledInBiometrics = false;
+            Helpers.Settings.ShouldShowBioMetricPrompt = false;
+            Helpers.Settings.BiometricsPrompt = false;
+            Helpers.Settings.UserCredentials = new UserCredentials();
             // Replacing MainPage discards the current navigation stack entirely.
             Application.Current.MainPage = new UserLoginPage();
             await Task.CompletedTask;
@@ -89,15 +88,15 @@ namespace WelviVan.Views.MainApp.NotificationSetting
 
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            Settings.ClientNumberToken = string.Empty;
-            Settings.SchoolNameToken = string.Empty;
-            Settings.SchoolAddressToken = string.Empty;
-            Settings.SchoolCSZToken = string.Empty;
-            Settings.SchoolPinToken = string.Empty;
-            Settings.IsEnrolledInBiometrics = false;
-            Settings.ShouldShowBioMetricPrompt = false;
-            Settings.BiometricsPrompt = false;
-            Settings.UserCredentials = new UserCredentials();
+            Helpers.Settings.ClientNumberToken = string.Empty;
+            Helpers.Settings.SchoolNameToken = string.Empty;
+            Helpers.Settings.SchoolAddressToken = string.Empty;
+            Helpers.Settings.SchoolCSZToken = string.Empty;
+            Helpers.Settings.SchoolPinToken = string.Empty;
+            Helpers.Settings.IsEnrolledInBiometrics = false;
+            Helpers.Settings.ShouldShowBioMetricPrompt = false;
+            Helpers.Settings.BiometricsPrompt = false;
+            Helpers.Settings.UserCredentials = new UserCredentials();
             // Same reset as ResetSchoolPinCode_Tapped, but it leads to school setup instead of
             // login.
             Application.Current.MainPage = new SchoolSettingPage();

@@ -7,7 +7,6 @@ using WelviVan.Models;
 using WelviVan.Resources;
 using WelviVan.ViewModels.QuickLinks;
 using WelviVan.Views.MainApp.Base;
-using WelviVan.Views.MainApp.Messages;
 using WelviVan.Views.MainApp.SchoolSelection;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;

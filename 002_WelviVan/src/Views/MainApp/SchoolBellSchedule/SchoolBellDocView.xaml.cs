@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WelviVan.Models;
-using WelviVan.Extension;
 
-using WelviVan.Models.SchoolBellScheduleUnit;
 using WelviVan.ViewModels.SchoolBellSchedule;
 using WelviVan.Views.MainApp.Base;
 using Xamarin.Essentials;

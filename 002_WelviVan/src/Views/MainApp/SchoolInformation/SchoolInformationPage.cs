@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
 
-using WelviVan.Enums;
 using WelviVan.Models;
 using WelviVan.ViewModels.SchoolInformation;
 

@@ -1,6 +1,5 @@
 using WelviVan.ViewModels.SchoolMap;
 using WelviVan.Views.MainApp.Base;
-using WelviVan.Views.MainApp.Dialog;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -28,7 +28,7 @@ namespace WelviVan.Views.MainApp.Settings
 
             // Re-verifies on every appearance once a PIN token is saved, including returning from
             // other pages; with no saved token the user must tap Verify themselves.
-            if (!string.IsNullOrEmpty(Settings.SchoolPinToken))
+            if (!string.IsNullOrEmpty(Helpers.Settings.SchoolPinToken))
             {
                (BindingContext as SchoolSettingViewModel)?.VerifyCommand.Execute(null);
             }

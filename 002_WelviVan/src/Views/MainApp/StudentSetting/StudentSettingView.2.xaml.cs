@@ -6,9 +6,16 @@ namespace WelviVan.Views.MainApp.StudentSetting
     using WelviVan.Views.MainApp.Base;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StudentSettingView : BaseContentPage
     {
+        private CustomEntry txtlunchbalance;
+        private Switch switchMarkAbsent;
+        private Switch switchMarkTrady;
+        private Switch switchMarkMissingScore;
+        private Switch switchMarkLateScore;
+        private StackLayout GradeAlertDataLists;
+        private string alertValue;
+
         /// <summary>
         /// Builds the page in code: a 14-row, two-column grid (7:3) where each setting takes one
         /// row and dividers take the Auto rows between them; grid row indices below must match that
@@ -16,7 +23,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
         /// </summary>
         private void InitializeComponent()
         {
-            var buttonStyle = new Style(typeof(Button));
+            var buttonStyle = new Xamarin.Forms.Style(typeof(Button));
             buttonStyle.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = Color.Black });
             buttonStyle.Setters.Add(new Setter { Property = Button.FontAttributesProperty, Value = FontAttributes.Bold });
             buttonStyle.Setters.Add(new Setter { Property = Button.PaddingProperty, Value = new Thickness(15, 2) });
@@ -71,7 +78,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
             };
             studentImage.SetBinding(Image.SourceProperty, "StudentImage");
             headerGrid.Children.Add(studentImage, 0, 0);
-            var studentName = new Label { Style = (Style)GetResource("SchoolNameTitle") };
+            var studentName = new Label { Style = (Xamarin.Forms.Style)GetResource("SchoolNameTitle") };
             studentName.SetBinding(Label.TextProperty, "StudentName", BindingMode.TwoWay);
             headerGrid.Children.Add(studentName, 1, 0);
             grid.Children.Add(headerGrid, 0, 2, 0, 1);
@@ -81,7 +88,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
             var alertSettingsTitle = new Label
             {
                 Text = Translate("AlertSettings"),
-                Style = (Style)GetResource("AlertDetailTitle"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailTitle"),
                 Margin = new Thickness(0, 0, 20, 24)
             };
             grid.Children.Add(alertSettingsTitle, 0, 2);
@@ -136,7 +143,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
             balanceGrid.Children.Add(balanceEntryHolder, 0, 0);
             var balanceLine = new Label
             {
-                Style = (Style)GetResource("AlertDetailDivideLine"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailDivideLine"),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Margin = new Thickness(10, 26, 0, 26),
                 BackgroundColor = (Color)GetResource("TextColor")
@@ -184,7 +191,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
             var gradeAlertTitle = new Label
             {
                 Text = Translate("ClassGradeAlerts"),
-                Style = (Style)GetResource("AlertDetailTitle"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailTitle"),
                 Margin = new Thickness(0, 77, 0, 0)
             };
             gradeAlertTitle.SetBinding(VisualElement.IsVisibleProperty, "IsGardAlert");
@@ -197,14 +204,14 @@ namespace WelviVan.Views.MainApp.StudentSetting
                 Padding = new Thickness(4)
             };
             GradeAlertDataLists.SetBinding(BindableLayout.ItemsSourceProperty, "GradeAlertDataList");
-            BindableLayout.SetItemTemplate(GradeAlertDataLists, new DataTemplate(LoadGradeAlertTemplate));
+            BindableLayout.SetItemTemplate(GradeAlertDataLists, CreateCourseAlertTemplate());
             gradeAlerts.Children.Add(GradeAlertDataLists);
             grid.Children.Add(gradeAlerts, 0, 2, 12, 13);
 
             var saveButton = new Button
             {
                 Text = Translate("Save"),
-                Style = (Style)GetResource("SubmitButton"),
+                Style = (Xamarin.Forms.Style)GetResource("SubmitButton"),
                 Margin = new Thickness(0, 0, 20, 20),
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 WidthRequest = 100
@@ -239,7 +246,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
         {
             return new Label
             {
-                Style = (Style)GetResource("AlertDetailDivideLine"),
+                Style = (Xamarin.Forms.Style)GetResource("AlertDetailDivideLine"),
                 Margin = margin
             };
         }
@@ -254,7 +261,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
             holder.Children.Add(new Label
             {
                 Text = Translate(key),
-                Style = (Style)GetResource("SettingsTitleStyle")
+                Style = (Xamarin.Forms.Style)GetResource("SettingsTitleStyle")
             });
             return holder;
         }

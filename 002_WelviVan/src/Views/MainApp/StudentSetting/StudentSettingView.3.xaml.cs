@@ -5,14 +5,10 @@ using Xamarin.Essentials;
 using WelviVan.Helpers;
 using WelviVan.ViewModels;
 
-using WelviVan.Data;
 using WelviVan.Models;
-using WelviVan.ApiServices;
 using Plugin.Settings;
-using WelviVan.ViewModels.MainApp.StudentListing;
 using WelviVan.ViewModels.MainApp;
 using Telerik.XamarinForms.DataControls.ListView;
-using WelviVan.Models.API;
 using Acr.UserDialogs;
 using WelviVan.Views.MainApp.Base;
 using WelviVan.CustomControl;
@@ -135,7 +131,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
                 var courseNameLabel = new Label
                 {
                     FontSize = 18,
-                    Style = (Style)GetStaticResource("AlertDetailTitle")
+                    Style = (Xamarin.Forms.Style)GetStaticResource("AlertDetailTitle")
                 };
                 courseNameLabel.SetBinding(Label.TextProperty, "CourseName");
                 courseDetails.Children.Add(courseNameLabel);
@@ -150,7 +146,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
                 var termLabel = new Label
                 {
                     LineBreakMode = LineBreakMode.WordWrap,
-                    Style = (Style)GetStaticResource("AlertDetailTitle"),
+                    Style = (Xamarin.Forms.Style)GetStaticResource("AlertDetailTitle"),
                     FontSize = 14
                 };
                 termLabel.SetBinding(Label.TextProperty, "termcodedesc");
@@ -159,7 +155,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
                 var periodLabel = new Label
                 {
                     LineBreakMode = LineBreakMode.WordWrap,
-                    Style = (Style)GetStaticResource("AlertDetailTitle"),
+                    Style = (Xamarin.Forms.Style)GetStaticResource("AlertDetailTitle"),
                     FontSize = 14,
                     Margin = new Thickness(-4, 0, 0, 0)
                 };
@@ -185,7 +181,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
                 {
                     StyleId = "txtGradeAlertbalance",
                     BackgroundColor = Color.White,
-                    IsBorderCornersEnabled = true,
+                    IsCurvedCornersEnabled = true,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.EndAndExpand,
                     TextColor = (Color)GetStaticResource("TextColor"),
@@ -207,7 +203,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
 
                 var entryUnderline = new Label
                 {
-                    Style = (Style)GetStaticResource("AlertDetailDivideLine"),
+                    Style = (Xamarin.Forms.Style)GetStaticResource("AlertDetailDivideLine"),
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Margin = new Thickness(0, 0),
                     BackgroundColor = (Color)GetStaticResource("TextColor")
@@ -217,7 +213,7 @@ namespace WelviVan.Views.MainApp.StudentSetting
 
                 var rowDivider = new Label
                 {
-                    Style = (Style)GetStaticResource("AlertDetailDivideLine"),
+                    Style = (Xamarin.Forms.Style)GetStaticResource("AlertDetailDivideLine"),
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Margin = new Thickness(0, 10)
                 };

@@ -40,15 +40,5 @@ namespace WelviVan.Views.MainApp.StudentSetting
             title = AppResources.StudentSettings;
             base.ConfigureNavigationView(allowsStudentSelection, title);
         }
-
-        private void txtGradeAlertbalance_TextChanged(object sender, TextChangedEventArgs e)
-        {
-            // Text starting with a decimal point is wiped entirely, so ".5" never stays in the
-            // balance entry.
-            if (e.NewTextValue.StartsWith("."))
-            {
-                (sender as CustomControl.CustomEntry).Text = string.Empty;
-            }
-        }
     }
 }

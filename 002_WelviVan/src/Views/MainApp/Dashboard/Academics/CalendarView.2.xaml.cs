@@ -1,5 +1,4 @@
 using CarouselView.FormsPlugin.Abstractions;
-using WelviVan.DependencyServices.DBDataManager;
 using Acr.UserDialogs;
 using System.Net.Http;
 using Xamarin.Essentials;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
 
-using WelviVan.Services.SchoolApp;
 using WelviVan.ViewModels;
 namespace WelviVan.Views.MainApp.Dashboard.Academics
 {

@@ -1,5 +1,3 @@
-using WelviVan.EventArguments.Dashboard.Academics.CalendarView;
-using WelviVan.ViewModels.MainApp.Dashboard.Academics;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,15 +6,8 @@ using WelviVan.Helpers;
 
 namespace WelviVan.Views.MainApp.Dashboard.Academics
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-
     public partial class CalendarView : ContentView
     {
-        public CalendarView()
-        {
-            InitializeComponent();
-        }
-
         // Builds one week of the calendar: a column per day from Sunday to Saturday.
         private View CreateWeekView()
         {
@@ -111,13 +102,13 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
         /// Looks in this view's resources first and falls back to the application's. A missing key
         /// or a non-Style value throws, since both lookups are cast directly.
         /// </summary>
-        private Style FindStyle(string key)
+        private Xamarin.Forms.Style FindStyle(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
             {
-                return (Style)value;
+                return (Xamarin.Forms.Style)value;
             }
-            return (Style)Application.Current.Resources[key];
+            return (Xamarin.Forms.Style)Application.Current.Resources[key];
         }
 
     }

@@ -8,7 +8,7 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics {
         /// Builds one calendar row cell in code; parentValues must be set before LoadDataTemplate
         /// runs, because every FindStyle call walks it.
         /// </summary>
-        private sealed class CalendarItemTemplate
+        private sealed class WeekItemTemplateLoader
         {
             internal object[] parentValues;
             internal CalendarView root;

@@ -8,6 +8,10 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
 {
 	public partial class CalendarView : ContentView
 	{
+		private Label CurrentMonthText;
+		private CarouselViewControl CarouselViewControl;
+		private ListView listView;
+
 		private void InitializeComponent()
 		{
 			var rootLayout = new StackLayout();
@@ -39,7 +43,7 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
 			monthLayout.BackgroundColor = Color.Transparent;
 
 			CurrentMonthText.SetBinding(Label.TextProperty, new Binding("CurrentSelectedDate", stringFormat: "{0:MMMM}"));
-			CurrentMonthText.Style = (Style)Application.Current.Resources["CurrentDate"];
+			CurrentMonthText.Style = (Xamarin.Forms.Style)Application.Current.Resources["CurrentDate"];
 			monthLayout.Children.Add(CurrentMonthText);
 			headerLayout.Children.Add(monthLayout);
 
@@ -60,15 +64,11 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
 			CarouselViewControl.SetValue(CarouselViewControl.ShowIndicatorsProperty, false);
 
 			var calendarTemplate = new DataTemplate();
-			((IDataTemplate)calendarTemplate).LoadTemplate = new CalendarItemTemplateLoader
-			{
-				parentValues = new object[] { calendarTemplate, CarouselViewControl, calendarContainer, headerLayout, rootLayout, this },
-				root = this
-			}.LoadDataTemplate;
+			((IDataTemplate)calendarTemplate).LoadTemplate = CreateWeekView;
 			CarouselViewControl.SetValue(CarouselViewControl.ItemTemplateProperty, calendarTemplate);
 			calendarContainer.Children.Add(CarouselViewControl);
 
-			divideLine.Style = (Style)Application.Current.Resources["AlertDetailDivideLine"];
+			divideLine.Style = (Xamarin.Forms.Style)Application.Current.Resources["AlertDetailDivideLine"];
 			divideLine.HorizontalOptions = LayoutOptions.FillAndExpand;
 			divideLine.Margin = new Thickness(0);
 			calendarContainer.Children.Add(divideLine);
@@ -86,12 +86,12 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
 			noDataMessageLayout.Margin = new Thickness(0, 34, 0, 0);
 
 			noDataTitle.Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NOASSIGNMENTS" }).ProvideValue(null);
-			noDataTitle.Style = (Style)Application.Current.Resources["LargeTitle"];
+			noDataTitle.Style = (Xamarin.Forms.Style)Application.Current.Resources["LargeTitle"];
 			noDataTitle.FontSize = 20;
 			noDataMessageLayout.Children.Add(noDataTitle);
 
 			noDataDetail.Text = (string)((IMarkupExtension)new TranslateExtension { Text = "NOASSIGNMENTSDetail" }).ProvideValue(null);
-			noDataDetail.Style = (Style)Application.Current.Resources["SubTitle"];
+			noDataDetail.Style = (Xamarin.Forms.Style)Application.Current.Resources["SubTitle"];
 			noDataDetail.Margin = new Thickness(86, 0);
 			noDataDetail.FontSize = 16;
 			noDataMessageLayout.Children.Add(noDataDetail);

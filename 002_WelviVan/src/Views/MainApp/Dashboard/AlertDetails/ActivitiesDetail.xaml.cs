@@ -1,4 +1,3 @@
-using WelviVan.Enums;
 using WelviVan.Models;
 using WelviVan.Resources;
 using WelviVan.ViewModels.Dashboard.AlertDetails;

@@ -41,7 +41,7 @@ namespace WelviVan.Views.MainApp.Dashboard.AlertDetails
                 {
                     await ViewModel.LunchViewModel.GetLunchList();
                 }
-                await Navigation.PushModalAsync(new NavigationPage(new NewLunchDepositView(App.LunchList)));
+                await Navigation.PushModalAsync(new Xamarin.Forms.NavigationPage(new NewLunchDepositView(App.LunchList)));
             }
             catch (Exception)
             {

@@ -34,7 +34,7 @@ namespace WelviVan.Views.MainApp.Dashboard.AlertDetails
         {
             // Both arguments are ignored, so this page never allows student selection and always
             // shows its own title.
-            base.ConfigureNavigationView(false, Resources.AppResources.MissingScoreDetail);
+            base.ConfigureNavigationView(false, WelviVan.Resources.AppResources.MissingScoreDetail);
         }
     }
 }

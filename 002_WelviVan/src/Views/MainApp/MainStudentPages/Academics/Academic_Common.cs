@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using WelviVan.Models;
 
-using WelviVan.Services.Navigation;
 
 using Newtonsoft.Json;
 
 
-using WelviVan.Helpers.Styles;
+using static WelviVan.Helpers.Styles;
 using System.Threading.Tasks;
 using System.Drawing;
 using Xamarin.Essentials;
@@ -25,7 +24,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
         /// <summary>
         /// Implements Telerik's IAppointment so an assignment can be placed on a calendar. With
         /// IsAllDay false and no RecurrenceRule, each item is one non-repeating entry.
-        /// AssignmentDate is a string here, unlike the DateTime in AssignemntEvents.
+        /// AssignmentDate is a string here, unlike the DateTime in AssignemntModel.
         /// </summary>
         public class IAssignmentEvents : IAppointment
         {
@@ -56,23 +55,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
         public class AssignemntItems
         {
             public string statusCode { get; set; }
-            public AssignemntEvents[] dt_Data { get; set; }
-        }
-        public class AssignemntEvents
-        {
-            public string StuRefNum { get; set; }
-            public string CourseInfo { get; set; } // This is the SchdlMatrRectn, but there is no more SchdlMatrRectn data (Curric,Grd,CrsePrefx,CrseNum,CrseTitle,SchdlSectNum ), returned in the SP, so we need just this
-            public string TeacherName { get; set; }
-            public string TeacherEmail { get; set; }
-            public string AssignmentName { get; set; }
-            public string AssignmentPoints { get; set; }
-            /// <summary>
-            /// Newtonsoft converts the date text from the JSON into a DateTime. A value it cannot
-            /// parse makes deserialization throw.
-            /// </summary>
-            public DateTime AssignmentDate { get; set; }
-            public string ScoreDisplay { get; set; }
-            public string ScoreNote { get; set; }
+            public AssignemntModel[] dt_Data { get; set; }
         }
 
 
@@ -95,31 +78,12 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
         }
 
 
-        /// <summary>
-        /// termGPA arrives as a string, and LoadStudentTermGPA cuts off its last character.
-        /// </summary>
-        public class GPAData
-        {
-            public string statusCode { get; set; }
-            public string termGPA { get; set; }
-        }
-
         public class ProgressGradesItems
         {
             public string statusCode { get; set; }
-            public ProgressGrades[] dt_Data { get; set; }
+            public GradesModel[] dt_Data { get; set; }
         }
 
-        public class ProgressGrades
-        {
-            public string CourseInfo { get; set; } // This is the SchdlMatrRectn, but there is no more SchdlMatrRectn data (Curric,Grd,CrsePrefx,CrseNum,CrseTitle,SchdlSectNum ), returned in the SP, so we need just this
-            public string TeacherName { get; set; }
-            public string TeacherEmail { get; set; }
-            public string PresentGrade { get; set; }
-            public string PresentPercentage { get; set; }
-            public string reportHTML { get; set; }
-            public string Icon { get; set; } // this is to fill the list ImageSource part
-        }
 
 
 
@@ -188,7 +152,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
             parameters.Add(new KeyValuePair<string, string>("bldgNum", App.pStudentsOfParent[App.pStuIndex].DbBuildingNumber.ToString()));
 
             // Call out to the online SP, and get the items in JSON, return the JSON when done.
-            GPAData result = await REST.GetJSON<GPAData>("LoadStudentTermGPA", parameters);
+            GPADataModel result = await REST.GetJSON<GPADataModel>("LoadStudentTermGPA", parameters);
 
             String errorVar = "Error";
             if (result.statusCode != null)
@@ -208,7 +172,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
 
 
         // @bldgNum int,  @stuRefNum char(12)
-        public static async Task<AssignemntEvents[]> GetStudentAssigments(string sturefNum, string buildingNum)
+        public static async Task<AssignemntModel[]> GetStudentAssigments(string sturefNum, string buildingNum)
         {
             
 
@@ -269,7 +233,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
 
 
         // Returns the progress grades of the student for the selected term
-        public static async Task<ProgressGrades[]> GetStudentProgress(string sturefNum, string buildingNum)
+        public static async Task<GradesModel[]> GetStudentProgress(string sturefNum, string buildingNum)
         {
             
 

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using FFImageLoading.Forms;
-using static WelviVan.Academic_Common;
+using static WelviVan.Views.MainApp.MainStudentPages.Academics.Academic_Common;
 using WelviVan.Helpers;
 using static WelviVan.Helpers.Styles;
 using WelviVan.Models;
@@ -29,7 +29,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
         private StudentDataCommon studentDataCommon;
         private WaitingOverlay waitingOverlay;
         private readonly RESTModel REST;
-        private ProgressGrades[] ProgressGradesData;
+        private GradesModel[] ProgressGradesData;
         /// <summary>
         /// Shape of the GPA response: a status code and the term GPA, both as strings.
         /// </summary>
@@ -193,7 +193,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
                 return;
 
             waitingOverlay.ShowLoading();
-            ProgressGrades prg = e.SelectedItem as ProgressGrades;
+            GradesModel prg = e.SelectedItem as GradesModel;
             await PopupNavigation.Instance.PushAsync
                         (new ShowProgressDetail(prg.Icon, prg.CourseInfo, prg.TeacherName, prg.TeacherEmail, prg.reportHTML));
             // After the popup push completes, this message rebuilds the list through the
@@ -231,7 +231,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
             // unset source.
             if (ProgressGradesData != null)
             {
-                foreach (ProgressGrades pg in ProgressGradesData)
+                foreach (GradesModel pg in ProgressGradesData)
                 {
                     // Every row gets the same icon. It is set before ItemsSource is assigned, so
                     // the template binding sees it on first display.
@@ -241,7 +241,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
             }
             else
             {
-                ProgressGradesData = new ProgressGrades[0];
+                ProgressGradesData = new GradesModel[0];
                 ProgressGradesListView.ItemsSource = ProgressGradesData;
             }
         }

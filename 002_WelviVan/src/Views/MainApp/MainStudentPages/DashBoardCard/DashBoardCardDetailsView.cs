@@ -1,6 +1,6 @@
 using Xamarin.Forms;
-using WelviVan.ExtensionMethods;
-using WelviVan.Helpers.Styles;
+using static WelviVan.Helpers.Styles;
+using WelviVan.Helpers;
 using WelviVan.Style;
 using Xamarin.Essentials;
 

@@ -1,10 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using WelviVan.Helpers.Styles;
+using static WelviVan.Helpers.Styles;
+using WelviVan.Helpers;
 using WelviVan.Style;
 using WelviVan.Models;
-using WelviVan.Services.Navigation;
 
 
 namespace WelviVan.Views.MainApp.MainStudentPages.DashBoardCard

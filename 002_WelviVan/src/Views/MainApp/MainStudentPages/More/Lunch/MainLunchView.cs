@@ -44,7 +44,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
 
         // Data
         BuildingDataCommon MyBuildingData { get; set; }
-        LunchData[] TheLunchData { get; set; }
+        LunchModel[] TheLunchData { get; set; }
 
         /// <summary>
         /// Builds the whole layout once. Data is loaded only when the "LoadLunchData" message
@@ -361,7 +361,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
                 } else {
                     // Data stored a stored file (stored on Server) (i.e. 1234_56_00_Lunch_Price_List.pdf)
                     if (MyBuildingData.LunchMenu.Length > 0) {
-                        FullUrl = "https://" + Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.LunchMenu;
+                        FullUrl = "https://" + Helpers.Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.LunchMenu;
                         // PDF Hosting Site
                         string storedFileUrl = FullUrl;
                         // The file URL is appended after "url=" so the document is shown through
@@ -422,7 +422,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
         /// along with the family number. Returns null when the status check fails or no rows come
         /// back, and the caller treats null as "hide both balance sections".
         /// </summary>
-        public async Task<LunchData[]> GetLunchData() {
+        public async Task<LunchModel[]> GetLunchData() {
             // App.pStudentsOfParent must hold an entry at App.pStuIndex, or this throws before any
             // request is sent.
             string StuRefNum = App.pStudentsOfParent[App.pStuIndex].StuRefNum.ToString();
@@ -435,7 +435,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
             };
 
             // Get JSON Response
-            var response = await REST.GetJSON<LunchMainData>("LoadFamilyLunchData", formContent);
+            var response = await REST.GetJSON<LunchDataModel>("LoadFamilyLunchData", formContent);
             // Await Async Task
             string statusCheck = "Error";
             // A missing statusCode is passed on as "Error", so CheckStatus still gets a string to
@@ -536,27 +536,17 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
         }
 
         /// <summary>
-        /// Opens the deposit popup for the student's own account, using the fee, limit and key
-        /// values from the first lunch row. TheLunchData must be non-null with at least one row,
-        /// which holds because the button is reachable only after a load that showed this section.
+        /// Opens the deposit page on the loaded lunch rows, where the account is picked.
+        /// TheLunchData must be non-null with at least one row, which holds because the button is
+        /// reachable only after a load that showed this section.
         /// </summary>
         async void OpenStudentLunchPayments(object sender, EventArgs e) {
             // Start Loader
             waitingOverlay.ShowLoading();
-            // Disabled before the await so a second tap cannot push a second popup. It stays
-            // disabled after the popup closes.
+            // Disabled before the await so a second tap cannot push a second page. It stays
+            // disabled after the page closes.
             btn_Deposit_StudentLunch.IsEnabled = false;
-            // true tells the popup that the deposit goes to the student's own account.
-            bool studentHasOwnAccount = true;
-            await PopupNavigation.Instance.PushAsync(
-                new OnlinePaymentView(0,
-                    TheLunchData[0].public_key,
-                    TheLunchData[0].ConvenienceFeePecent,
-                    TheLunchData[0].ConvenienceFeeFlat,
-                    TheLunchData[0].MinDepositAmount,
-                    TheLunchData[0].MaxDepositAmount,
-                    studentHasOwnAccount),
-            true);
+            await Navigation.PushModalAsync(new Xamarin.Forms.NavigationPage(new Views.MainApp.Lunch.NewLunchDepositView(new System.Collections.ObjectModel.ObservableCollection<LunchModel>(TheLunchData))));
             // End Loader
             waitingOverlay.HideLoading();
         }
@@ -569,43 +559,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
             // Start Loader
             waitingOverlay.ShowLoading();
             btn_Deposit_FamilyLunch.IsEnabled = false;
-            // false tells the popup that the deposit goes to the family account.
-            bool studentHasOwnAccount = false;
-            await PopupNavigation.Instance.PushAsync(
-                new OnlinePaymentView(0,
-                    TheLunchData[0].public_key,
-                    TheLunchData[0].ConvenienceFeePecent,
-                    TheLunchData[0].ConvenienceFeeFlat,
-                    TheLunchData[0].MinDepositAmount,
-                    TheLunchData[0].MaxDepositAmount,
-                    studentHasOwnAccount),
-            true);
+            await Navigation.PushModalAsync(new Xamarin.Forms.NavigationPage(new Views.MainApp.Lunch.NewLunchDepositView(new System.Collections.ObjectModel.ObservableCollection<LunchModel>(TheLunchData))));
             // End Loader
             waitingOverlay.HideLoading();
         }
 
-
-        /// <summary>
-        /// The response wrapper. statusCode is checked by REST.CheckStatus, and dt_Data carries the
-        /// rows.
-        /// </summary>
-        public class LunchMainData {
-            public string statusCode { get; set; }
-            public LunchData[] dt_Data { get; set; }
-        }
-        public class LunchData {
-            public string StuRefNum { get; set; }
-            public string FamRefNum { get; set; }
-            public string FamRefNumDepositAccount { get; set; }     // student family id
-            public string IsStudentAccount { get; set; }
-            public string LunchBalance { get; set; }
-            public string IsAllowOnlinePayment { get; set; }
-            public string private_key { get; set; }
-            public string public_key { get; set; }
-            public string ConvenienceFeePecent { get; set; }
-            public string ConvenienceFeeFlat { get; set; }
-            public string MinDepositAmount { get; set; }
-            public string MaxDepositAmount { get; set; }
-        }
     }
 }

@@ -207,7 +207,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
                 {
                     if (MyBuildingData.SchoolCalendar.Length > 0)
                     {
-                        urlString = "https://" + Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.SchoolCalendar;
+                        urlString = "https://" + Helpers.Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.SchoolCalendar;
                     }
                 }
 

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 
 using WelviVan.Helpers;
 using WelviVan.Models;
-using WelviVan.Behaviors;
 using Device = Xamarin.Forms.Device;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -133,7 +132,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
         private BasicSettingsData[] MyBasicSettingsData { get; set; }
         private GradeAlertSettingsData[] MyGradeAlertSettings { get; set; }
 
-        private Entry txt_alert_lunch_balance;
+        private Xamarin.Forms.Entry txt_alert_lunch_balance;
         private Switch Email_abs_Switch;
         private Switch Email_tdy_Switch;
 
@@ -205,7 +204,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
             // Free text with a numeric keyboard. The text is sent to the server unchanged, with no
             // parsing here.
-            txt_alert_lunch_balance = new Entry { Keyboard = Keyboard.Numeric, WidthRequest = 100 };
+            txt_alert_lunch_balance = new Xamarin.Forms.Entry { Keyboard = Keyboard.Numeric, WidthRequest = 100 };
 
             var lowlunchbalance_stack = new StackLayout
             {
@@ -381,7 +380,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
             {
                 Text = "Save",
                 TextColor = Styles.ZENRETIX_Black,
-                FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                 BackgroundColor = Styles.FamilyButtonColor,
                 FontAttributes = FontAttributes.Bold,
                 FontFamily = Styles.ZENRETIXFontFmaily(true),
@@ -414,7 +413,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
             // MyBasicSettingsData is still null and both text-message rows stay hidden. On later
             // messages it uses the data from the previous load. The awaits run one after another,
             // so each method clears IsBusy before the next one checks it.
-            MessagingCenter.Subscribe<App>(Application.Current as App, "LoadBasicAlertSettings", async (sender) =>
+            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current as App, "LoadBasicAlertSettings", async (sender) =>
             {
                 await MessageCenterSettings();
                 await LoadBasicAlertSettings();
@@ -435,7 +434,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
             // The ScrollView wraps everything because the grade rows can run past the screen
             // height.
-            Content = new ScrollView { Content = StackLayout };
+            Content = new Xamarin.Forms.ScrollView { Content = StackLayout };
         }
 
         /// <summary>
@@ -685,7 +684,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
                 {
                     Text = "Save",
                     TextColor = Styles.ZENRETIX_Black,
-                    FontSize = Style.SizeHelper.sizeFont(NamedSize.Large),
+                    FontSize = WelviVan.Style.SizeHelper.sizeFont(NamedSize.Large),
                     BackgroundColor = Styles.FamilyButtonColor,
                     FontAttributes = FontAttributes.Bold,
                     FontFamily = Styles.ZENRETIXFontFmaily(true),
@@ -787,10 +786,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
                 VerticalOptions = LayoutOptions.Center
             };
 
-            var AlertPercentage_Entry = new Entry { Keyboard = Keyboard.Numeric, WidthRequest = 100 };
+            var AlertPercentage_Entry = new Xamarin.Forms.Entry { Keyboard = Keyboard.Numeric, WidthRequest = 100 };
             AlertPercentage_Entry.FontSize = SizeHelper.sizeFont(NamedSize.Large);
             // Limits input to 6 characters, for example "100.00".
-            AlertPercentage_Entry.Behaviors.Add(new EntryLengthValidatorBehavior { MaxLength = 6 });
+            AlertPercentage_Entry.MaxLength = 6;
             // Shows the stored value as-is, even if it would not parse as a number.
             AlertPercentage_Entry.Text = MyGradeAlertSettings[itemID].AlertPercentage;
             AlertPercentage_Entry.TextChanged += (sender, e) =>
@@ -799,14 +798,14 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
                 // leaves the last valid value in the array, so a save sends that earlier value.
                 if (Double.TryParse(e.NewTextValue, out double val))
                 {
-                    ((Entry)sender).TextColor = Color.Default;
+                    ((Xamarin.Forms.Entry)sender).TextColor = Color.Default;
                     // val.ToString normalizes the text, for example "85.50" is stored as "85.5".
                     // It uses the current culture's decimal separator.
                     MyGradeAlertSettings[itemID].AlertPercentage = val.ToString();
                 }
                 else
                 {
-                    ((Entry)sender).TextColor = Color.Red;
+                    ((Xamarin.Forms.Entry)sender).TextColor = Color.Red;
                 }
             };
 

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using WelviVan.Helpers;
-using WelviVan.ViewModels.HomePage;
-using WelviVan.Views.MainApp.MainStudentPages.Home.Details;
 using WelviVan.Models;
 using WelviVan.ViewModels.SchoolBellSchedule;
 using WelviVan.Style;

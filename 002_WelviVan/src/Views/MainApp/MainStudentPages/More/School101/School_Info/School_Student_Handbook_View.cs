@@ -142,7 +142,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                 // null (which converts to 0) all mean no handbook.
                 if (Convert.ToInt32(MyBuildingData.HandBookFileID) > 0)
                 {
-                    pdfHandbookUrlString = $"https://{Settings.SiteUrlToken.ToString()}/ZENRETIX/mobileFiles/{MyBuildingData.HandBookFileID}";
+                    pdfHandbookUrlString = $"https://{Helpers.Settings.SiteUrlToken.ToString()}/ZENRETIX/mobileFiles/{MyBuildingData.HandBookFileID}";
                 }
 
                 // The URL stays empty only when no positive file ID was found, so this check
