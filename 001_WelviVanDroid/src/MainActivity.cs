@@ -28,7 +28,7 @@ namespace WelviVan.Droid
     /// Handling size and orientation changes here keeps the activity, and the shared app it loaded,
     /// alive across rotation.
     /// </summary>
-    [Activity(Label = "QuabeRa", Icon = "@mipmap/newicon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    [Activity(Label = "QuabeRa", MainLauncher = true, Icon = "@mipmap/newicon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
 
@@ -166,9 +166,15 @@ namespace WelviVan.Droid
             // Results are passed on to Essentials and the base class before the app's own checks.
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            // Only code 202 is inspected here; other codes are not routed to the saved permission
-            // callback.
-            if (requestCode == 202)
+            // The saved permission callback gets the answer to its own request.
+            if (currentPermissionCallback != null && requestCode == currentRequestCodePermission)
+            {
+                if (grantResults.Length == 1 && grantResults[0] == Android.Content.PM.Permission.Granted)
+                    currentPermissionCallback.OnGrantedPermission(requestCode);
+                else
+                    currentPermissionCallback.OnDeniedPermission(requestCode);
+            }
+            else if (requestCode == 202)
             {
                 Log.Info("Biometric", "Received response for Biometric Permission request");
 
