@@ -329,8 +329,8 @@ namespace WelviVan.ViewModels.Lunch
                 _SaveAccountList = value;
                 if (value == null)
                     return;
-                SelectedSaveAccount = value[0];
                 this.OnPropertyChanged("SaveAccountList");
+                SelectedSaveAccount = value[0];
             }
         }
 
