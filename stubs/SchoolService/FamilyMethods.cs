@@ -39,8 +39,15 @@ namespace SchoolService
                     // A child's own events, and the school-wide ones (no StuRefNum) of all buildings ("0") or of a child's building.
                     HashSet<string> children = Children(family);
                     HashSet<string> buildings = Buildings(family);
-                    return Reply("OK", "dt_Data", Copy(Rows("Events").Where(e => Text(e["StuRefNum"]) != null ? children.Contains(Text(e["StuRefNum"]))
-                        : Text(e["BuildingNum"]) == "0" || buildings.Contains(Text(e["BuildingNum"])))));
+                    JsonArray events = Copy(Rows("Events").Where(e => Text(e["StuRefNum"]) != null ? children.Contains(Text(e["StuRefNum"]))
+                        : Text(e["BuildingNum"]) == "0" || buildings.Contains(Text(e["BuildingNum"]))));
+                    // The family's unread push messages are listed too, as push notification events (type 9) for everyone.
+                    foreach (JsonObject message in Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0"))
+                    {
+                        events.Add(new JsonObject { ["EventType"] = 9, ["BuildingNum"] = "0", ["Title"] = Text(message["title"]), ["Detail"] = Text(message["message"]),
+                            ["StartDate"] = Text(message["UpdateDate"]), ["EndDate"] = Text(message["UpdateDate"]) });
+                    }
+                    return Reply("OK", "dt_Data", events);
                 }
                 case "CheckUnReadPushNotifications":
                     return Reply("OK", "dt_Data", Copy(Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0")));

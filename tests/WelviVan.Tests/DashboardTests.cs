@@ -23,6 +23,7 @@ namespace WelviVan.Tests
   'LunchAccounts': [ { 'FamRefNum': '1', 'StuRefNum': '0', 'IsStudentAccount': 'False', 'LunchBalance': '2.00', 'IsAllowOnlinePayment': 'True', 'public_key': 'pk_lake', 'ConvenienceFeePecent': '0', 'ConvenienceFeeFlat': '0', 'MinDepositAmount': '500', 'MaxDepositAmount': '50000' } ],
   'Assignments': [ { 'DayOffset': 0, 'StuRefNum': '12', 'CourseInfo': 'English 7', 'AssignmentName': 'Read chapter 4', 'AssignmentPoints': '10', 'AssignmentDate': '2000-01-01T00:00:00' } ],
   'Activities': [ { 'DayOffset': 0, 'StuRefNum': '12', 'Title': 'Chess club', 'Detail': 'Room 12.', 'StartDate': '2000-01-01T15:00:00', 'EndDate': '2000-01-01T16:00:00', 'IsAllDay': false } ],
+  'PushMessages': [ { 'FamRefNum': '1', 'title': 'Early dismissal', 'message': 'Schools close at 1 PM.', 'status': 0, 'UpdateDate': '2026-03-01T09:00:00' } ],
   'Attendance': [ { 'StuRefNum': '12', 'Date': '2026-03-02T09:00:00', 'EndDate': '2026-03-02T10:00:00', 'Attendance': 'Excused absence: dentist', 'IsPending': false, 'Duration': '1 Period' } ] }";
 
         // The app keeps the chosen children in a static field: each test starts, as a new phone does, with none.
@@ -47,6 +48,7 @@ namespace WelviVan.Tests
                 var screen = app.LogIn();
                 Assert.Contains("Menu posted", screen);
                 Assert.Contains("Picture day", screen);
+                Assert.Contains("Early dismissal", screen);
                 Assert.DoesNotContain("Zoo trip", screen);
 
                 screen = Choose(app, "Ida");
