@@ -162,7 +162,7 @@ namespace WelviVan.ViewModels.StudentSetting
         #region Constructor
         /// <summary>
         /// The model supplies the student's identity and the picture and name shown. The service
-        /// numbers sent in requests are read from it, except in the basic-settings save.
+        /// numbers sent in requests are read from it.
         /// </summary>
         public StudentSettingViewModel(NotificationSettingModel notificationSettingModel)
         {
@@ -359,11 +359,7 @@ namespace WelviVan.ViewModels.StudentSetting
 
         public async Task<String> SaveBasicFamilyAlertSettingsData()
         {
-            // The student number here comes from the app-wide selected student
-            // (App.pStudentsOfParent at App.pStuIndex), not from the model passed to the
-            // constructor. Both must refer to the same child, or the settings will be saved for a
-            // different student than the one loaded.
-            var studentReferencenum = App.pStudentsOfParent[App.pStuIndex].StuRefNum.ToString();
+            var studentReferencenum = _notificationSettingModel.StuRefNum.ToString();
             var familyReferenceNumber = App.pFamRefNum.ToString();
 
             var lunchbalance = LunchBalance;
