@@ -156,6 +156,9 @@ namespace Xamarin.Forms.Platform.Android
                 case MenuItem item:
                     ((IMenuItemController)item).Activate();
                     return null;
+                case MasterDetailPage master:
+                    master.IsPresented = true;
+                    return null;
                 case Page tab:
                     ((TabbedPage)tab.Parent).CurrentPage = tab;
                     return null;
