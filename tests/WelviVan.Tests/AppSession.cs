@@ -43,7 +43,7 @@ namespace WelviVan.Tests
             Site = "localhost:" + port;
 
             var data = JsonNode.Parse(BaseData.Replace("{site}", Site)).AsObject();
-            foreach (var table in JsonNode.Parse(rows).AsObject())
+            foreach (var table in JsonNode.Parse(rows.Replace("{site}", Site)).AsObject())
             {
                 if (data[table.Key] is JsonArray baseRows && table.Value is JsonArray more)
                 {
