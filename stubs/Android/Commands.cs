@@ -146,15 +146,35 @@ namespace Xamarin.Forms.Platform.Android
 
         #region Commands
 
+        /// <summary>
+        /// Fields are typed into, not tapped. Of the lines so named (exact names first), the first that takes the tap
+        /// gets it, as a link may repeat a field's placeholder or a heading its button's text.
+        /// </summary>
         static string Tap(string text)
         {
-            var line = Find(text, l => l.Target == null ? new string[0] : Names(l));
+            Func<Line, IEnumerable<string>> names = l => l.Target == null || l.Target is InputView ? new string[0] : Names(l);
+            var error = "nothing to tap: " + text;
+            foreach (var line in topLayer.Where(l => names(l).Any(n => Same(n, text))).Concat(topLayer.Where(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)))))
+            {
+                if ((error = TapLine(line, text)) == null)
+                {
+                    break;
+                }
+            }
+            return error;
+        }
+
+        static string TapLine(Line line, string text)
+        {
             switch (line?.Target)
             {
                 case null:
                     return "nothing to tap: " + text;
                 case MenuItem item:
                     ((IMenuItemController)item).Activate();
+                    return null;
+                case MasterDetailPage master:
+                    master.IsPresented = true;
                     return null;
                 case Page tab:
                     ((TabbedPage)tab.Parent).CurrentPage = tab;

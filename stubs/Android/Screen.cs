@@ -163,6 +163,11 @@ namespace Xamarin.Forms.Platform.Android
                     DrawPage(navigation.CurrentPage);
                     break;
                 case MasterDetailPage master:
+                    if (!master.IsPresented)
+                    {
+                        // The toolbar's drawer toggle, showing the menu page's icon.
+                        Add("[<" + ImageName(master.Master.IconImageSource) + ">]", ImageName(master.Master.IconImageSource), master);
+                    }
                     DrawPage(master.IsPresented ? master.Master : master.Detail);
                     break;
                 case TabbedPage tabs:
