@@ -34,7 +34,7 @@ namespace WelviVan.Helpers
                     if (!string.IsNullOrEmpty(ForgotPW.Message))
                     {
                         stack.HideLoading();
-                        await Application.Current.MainPage.DisplayAlert("Alert", "There was a problem connecting to the server. Please try again.", "OK");
+                        await Application.Current.MainPage.DisplayAlert("Alert", ForgotPW.Message, "OK");
                         // The alert is awaited, so the popup closes only after the user dismisses
                         // it.
                         await Navigation.PopPopupAsync(true);
@@ -66,8 +66,9 @@ namespace WelviVan.Helpers
                 new KeyValuePair<string, string>("lastName", txt_lastname),
                 new KeyValuePair<string, string>("emailAddress",txt_Email)
             };
-            // The request is sent without authentication, and a null reply is returned as null.
-            var ForgotPW = await restServiceDS.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", postData);
+            // The request goes to the district directory, since the PIN screen may know no site yet,
+            // without authentication, and a null reply is returned as null.
+            var ForgotPW = await restServiceDS.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", postData, Settings.DirectoryUrlToken);
             if (ForgotPW != null)
             {
                 return ForgotPW;
