@@ -54,10 +54,10 @@ namespace Xamarin.Forms.Platform.Android
             return string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>The first line of the top layer whose names match exactly, else one that contains the text.</summary>
+        /// <summary>The first line of the top layer whose names match exactly (same case first), else one that contains the text.</summary>
         static Line Find(string text, Func<Line, IEnumerable<string>> names)
         {
-            var found = topLayer.FirstOrDefault(l => names(l).Any(n => Same(n, text)));
+            var found = topLayer.FirstOrDefault(l => names(l).Any(n => n?.Trim() == text.Trim())) ?? topLayer.FirstOrDefault(l => names(l).Any(n => Same(n, text)));
             return found ?? topLayer.FirstOrDefault(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)));
         }
 

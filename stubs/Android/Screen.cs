@@ -181,6 +181,10 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         Add("== " + page.Title + " ==", page.Title, null);
                     }
+                    if (page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page))
+                    {
+                        DrawView(NavigationPage.GetTitleView(page));
+                    }
                     foreach (var item in page.ToolbarItems)
                     {
                         Add("[" + item.Text + "]", item.Text, item);
