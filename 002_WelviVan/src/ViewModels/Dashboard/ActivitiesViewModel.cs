@@ -298,7 +298,7 @@ namespace WelviVan.ViewModels.Dashboard
 
         /// <summary>
         /// Rebuilds the week strip around SelectedDate, 99 weeks forward from its Sunday and 99
-        /// weeks back, then selects that week and today's weekday in it.
+        /// weeks back, then selects that week and SelectedDate's weekday in it.
         /// </summary>
         public async Task BindWeekDates()
         {
@@ -329,22 +329,20 @@ namespace WelviVan.ViewModels.Dashboard
                     {
                         ChangeIndex = false;
                         SelectedIndex = BindingCalendarsDataList.IndexOf(index);
-                        // The day is chosen from today's weekday, not from SelectedDate, so after
-                        // a calendar pick the day with today's weekday in the picked week is
-                        // highlighted.
-                        if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
+                        // The day of SelectedDate is chosen, so a calendar pick lists that day.
+                        if (SelectedDate.DayOfWeek == DayOfWeek.Sunday)
                             this.WeekCommand.Execute(index.Sunday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Monday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Monday)
                             this.WeekCommand.Execute(index.Monday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Tuesday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Tuesday)
                             this.WeekCommand.Execute(index.Tuesday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Wednesday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Wednesday)
                             this.WeekCommand.Execute(index.Wednesday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Thursday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Thursday)
                             this.WeekCommand.Execute(index.Thursday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Friday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Friday)
                             this.WeekCommand.Execute(index.Friday);
-                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Saturday)
+                        else if (SelectedDate.DayOfWeek == DayOfWeek.Saturday)
                             this.WeekCommand.Execute(index.Saturday);
                         ChangeIndex = true;
                     }
