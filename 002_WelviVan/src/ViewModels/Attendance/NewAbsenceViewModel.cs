@@ -138,7 +138,8 @@ namespace WelviVan.ViewModels.Attendance
         }
 
         /// <summary>
-        /// Only the exact status "OK" counts as sent; the page then closes.
+        /// Sent as the older hotline screen sends it (an all-day absence ends at 23:59:59); on
+        /// success the page closes.
         /// </summary>
         async Task SendAbsence()
         {
@@ -164,21 +165,24 @@ namespace WelviVan.ViewModels.Attendance
             values.Add(new KeyValuePair<string, string>("bldgNum", student.DbBuildingNumber.ToString()));
             values.Add(new KeyValuePair<string, string>("FamRefNum", App.pFamRefNum));
             values.Add(new KeyValuePair<string, string>("StartDateTime", StartDate.Value.ToString("yyyy-MM-dd H:mm:ss")));
-            values.Add(new KeyValuePair<string, string>("EndDateTime", EndDate.Value.ToString("yyyy-MM-dd H:mm:ss")));
+            values.Add(new KeyValuePair<string, string>("EndDateTime", (FullDayAbsence ? EndDate.Value.Date.AddDays(1).AddSeconds(-1) : EndDate.Value).ToString("yyyy-MM-dd H:mm:ss")));
             values.Add(new KeyValuePair<string, string>("AllDay", FullDayAbsence.ToString()));
             values.Add(new KeyValuePair<string, string>("Reason", Reason));
 
             UserDialogs.Instance.ShowLoading();
-            var result = await DependencyService.Get<RESTModel>().GetJSON<ReturnStatus>("SendStudentAttendanceHotlineData", values);
+            var rest = DependencyService.Get<RESTModel>();
+            var result = await rest.GetJSON<ReturnStatus>("SendStudentAttendanceHotlineData", values);
             UserDialogs.Instance.HideLoading();
-            if (result?.statusCode == "OK")
+            // CheckStatus logs out on "LoggedOut"; only "OK" counts as sent, as on the older screen.
+            string statusCode = result?.statusCode ?? "Error";
+            if (rest.CheckStatus(statusCode) && statusCode == "OK")
             {
-                await UserDialogs.Instance.AlertAsync("The absence was sent to the school.");
+                await UserDialogs.Instance.AlertAsync("Your absence has been successfully submitted.");
                 await _navigation.PopAsync();
             }
             else
             {
-                await UserDialogs.Instance.AlertAsync("The absence could not be sent. Please try again.");
+                await UserDialogs.Instance.AlertAsync("Your submitted absence was unsuccessful. Please try again.");
             }
         }
     }
