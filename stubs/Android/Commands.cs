@@ -147,14 +147,15 @@ namespace Xamarin.Forms.Platform.Android
         #region Commands
 
         /// <summary>
-        /// Fields are typed into, not tapped. Of the lines so named (exact names first), the first that takes the tap
+        /// Fields are typed into, not tapped. Of the lines so named (exact names first, same case first), the first that takes the tap
         /// gets it, as a link may repeat a field's placeholder or a heading its button's text.
         /// </summary>
         static string Tap(string text)
         {
             Func<Line, IEnumerable<string>> names = l => l.Target == null || l.Target is InputView ? new string[0] : Names(l);
             var error = "nothing to tap: " + text;
-            foreach (var line in topLayer.Where(l => names(l).Any(n => Same(n, text))).Concat(topLayer.Where(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)))))
+            foreach (var line in topLayer.Where(l => names(l).Any(n => n?.Trim() == text.Trim())).Concat(topLayer.Where(l => names(l).Any(n => Same(n, text))))
+                .Concat(topLayer.Where(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)))))
             {
                 if ((error = TapLine(line, text)) == null)
                 {

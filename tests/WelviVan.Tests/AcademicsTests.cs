@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using WelviVan.Droid;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace WelviVan.Tests
@@ -43,9 +40,6 @@ namespace WelviVan.Tests
             }
             throw new InvalidOperationException("no day " + day);
         }
-
-        /// <summary>As a new process does: the app opens News.db again, in this phone's data folder.</summary>
-        static void ReopenDatabase() => typeof(App).GetField("database", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
         [Fact]
         public void CalendarMarksDaysListsTheChosenDayAndOpensAnAssignment()
@@ -115,7 +109,6 @@ namespace WelviVan.Tests
   { ""DayOffset"": -1, ""StuRefNum"": ""11"", ""CourseInfo"": ""Music 4"", " + Teacher + @", ""ClassNews"": ""Choir sings at noon."", ""ImageType"": """", ""PublishDate"": ""2000-01-01T08:00:00"", ""IsNew"": true } ] }";
             using (var app = new AppSession(rows))
             {
-                ReopenDatabase();
                 app.LogIn();
                 OpenForIda(app);
                 var lines = Lines(app.Do("tap NEWS"));
@@ -128,8 +121,7 @@ namespace WelviVan.Tests
 
                 app.Do("swipe Choir sings at noon.");
 
-                ReopenDatabase();
-                Phone.Start(typeof(MainActivity).Assembly, false);
+                app.Restart();
                 app.Do("type Username ann");
                 app.Do("type Password pw");
                 app.Do("tap VERIFY");

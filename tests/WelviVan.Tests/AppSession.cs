@@ -1,10 +1,14 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Plugin.Settings;
+using WelviVan.Models;
 using WelviVan.Droid;
 using Xamarin.Forms.Platform.Android;
 
@@ -64,8 +68,28 @@ namespace WelviVan.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "welvivan-" + Guid.NewGuid().ToString("N")));
             CrossSettings.Current.AddOrUpdateValue("DirectoryUrl_Key", Site);
             CrossSettings.Current.AddOrUpdateValue("PaymentGatewayUrl_Key", "https://" + Site + "/api/v1/tokens/jsonp");
-            Phone.Start(typeof(MainActivity).Assembly, false);
+            Restart();
             Phone.Do("answer Allow");
+        }
+
+        /// <summary>
+        /// Starts the app again as a new process does: App's static fields hold what their initializers give, the
+        /// others nothing.
+        /// </summary>
+        public string Restart()
+        {
+            foreach (var field in typeof(App).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+            {
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            App.MainApp_Page = App.MessageTitle = App.MessageBody = "";
+            App.Mobile_API_Ver = 1.0;
+            App.DeviceToken = App.OldDeviceToken = Helpers.Settings.OrigDeviceIDToken;
+            App.SelectedStudents = new StudentsOfParent[0];
+            App.TeachersList = new ObservableCollection<TeacherData>();
+            App.LunchList = new ObservableCollection<LunchModel>();
+            App.LanguagePreference = "en";
+            return Phone.Start(typeof(MainActivity).Assembly, false);
         }
 
         public string Do(string command) => Phone.Do(command);

@@ -7,7 +7,7 @@ using Xunit;
 namespace WelviVan.Tests
 {
     /// <summary>The dashboard, its alert details, and choosing which children are shown.</summary>
-    public class DashboardTests : IDisposable
+    public class DashboardTests
     {
         // One event of each alert type: Ida (11) and Tom (12) have their own, the menu is for Ida's building 1, the news
         // for every building.
@@ -25,11 +25,6 @@ namespace WelviVan.Tests
   'Activities': [ { 'DayOffset': 0, 'StuRefNum': '12', 'Title': 'Chess club', 'Detail': 'Room 12.', 'StartDate': '2000-01-01T15:00:00', 'EndDate': '2000-01-01T16:00:00', 'IsAllDay': false } ],
   'PushMessages': [ { 'FamRefNum': '1', 'title': 'Early dismissal', 'message': 'Schools close at 1 PM.', 'status': 0, 'UpdateDate': '2026-03-01T09:00:00' } ],
   'Attendance': [ { 'StuRefNum': '12', 'Date': '2026-03-02T09:00:00', 'EndDate': '2026-03-02T10:00:00', 'Attendance': 'Excused absence: dentist', 'IsPending': false, 'Duration': '1 Period' } ] }";
-
-        // The app keeps the chosen children in a static field: each test starts, as a new phone does, with none.
-        public DashboardTests() => App.SelectedStudents = new StudentsOfParent[0];
-
-        public void Dispose() => App.SelectedStudents = new StudentsOfParent[0];
 
         static AppSession Start() => new AppSession(Rows.Replace('\'', '"'));
 
