@@ -26,6 +26,12 @@ namespace WelviVan.Tests
         }
 
         [Fact]
+        public void BootCompletedStartsTheAppThroughReceiveBoot()
+        {
+            Assert.Contains("FirstNumEntry: []", Phone.Start(typeof(MainActivity).Assembly, true));
+        }
+
+        [Fact]
         public void CallAsksForCallPhoneAndPlacesTheCallOnceGranted()
         {
             Phone.Start(typeof(MainActivity).Assembly, false);
