@@ -166,13 +166,15 @@ namespace WelviVan.Droid
             // Results are passed on to Essentials and the base class before the app's own checks.
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            // The saved permission callback gets the answer to its own request.
-            if (currentPermissionCallback != null && requestCode == currentRequestCodePermission)
+            // The saved permission callback gets the answer to its own request, once; the
+            // notification request at start shares its code, so it is told apart by its permission.
+            if (currentPermissionCallback != null && requestCode == currentRequestCodePermission && !permissions.SequenceEqual(notiPermission))
             {
                 if (grantResults.Length == 1 && grantResults[0] == Android.Content.PM.Permission.Granted)
                     currentPermissionCallback.OnGrantedPermission(requestCode);
                 else
                     currentPermissionCallback.OnDeniedPermission(requestCode);
+                currentPermissionCallback = null;
             }
             else if (requestCode == 202)
             {

@@ -161,13 +161,11 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
         public Type Component { get; }
-        public ActivityFlags Flags { get; private set; }
         public string Type { get; private set; }
         public Dictionary<string, object> Extras { get; } = new Dictionary<string, object>();
 
         public Intent AddFlags(ActivityFlags flags)
         {
-            Flags |= flags;
             return this;
         }
 

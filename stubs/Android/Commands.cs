@@ -54,11 +54,16 @@ namespace Xamarin.Forms.Platform.Android
             return string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>The first line of the top layer whose names match exactly (same case first), else one that contains the text.</summary>
+        /// <summary>The lines of the top layer whose names match exactly (same case first), then those that contain the text.</summary>
+        static IEnumerable<Line> Matches(string text, Func<Line, IEnumerable<string>> names)
+        {
+            return topLayer.Where(l => names(l).Any(n => n?.Trim() == text.Trim())).Concat(topLayer.Where(l => names(l).Any(n => Same(n, text))))
+                .Concat(topLayer.Where(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase))));
+        }
+
         static Line Find(string text, Func<Line, IEnumerable<string>> names)
         {
-            var found = topLayer.FirstOrDefault(l => names(l).Any(n => n?.Trim() == text.Trim())) ?? topLayer.FirstOrDefault(l => names(l).Any(n => Same(n, text)));
-            return found ?? topLayer.FirstOrDefault(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)));
+            return Matches(text, names).FirstOrDefault();
         }
 
         static IEnumerable<string> Names(Line line)
@@ -154,8 +159,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             Func<Line, IEnumerable<string>> names = l => l.Target == null || l.Target is InputView ? new string[0] : Names(l);
             var error = "nothing to tap: " + text;
-            foreach (var line in topLayer.Where(l => names(l).Any(n => n?.Trim() == text.Trim())).Concat(topLayer.Where(l => names(l).Any(n => Same(n, text))))
-                .Concat(topLayer.Where(l => names(l).Any(n => n != null && n.Contains(text, StringComparison.OrdinalIgnoreCase)))))
+            foreach (var line in Matches(text, names))
             {
                 if ((error = TapLine(line, text)) == null)
                 {

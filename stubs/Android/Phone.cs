@@ -46,7 +46,7 @@ namespace Xamarin.Forms.Platform.Android
         public static bool Busy { get; set; }
 
         /// <summary>Longest wait for the app to become idle after a step.</summary>
-        public static TimeSpan IdleCap { get; set; } = TimeSpan.FromSeconds(30);
+        static readonly TimeSpan IdleCap = TimeSpan.FromSeconds(30);
 
         public static string DataFolder
         {
@@ -295,6 +295,7 @@ namespace Xamarin.Forms.Platform.Android
                 // Handlers of an app started before wait for dialogs that are gone.
                 pendingOperations = 0;
                 global::Android.App.Application.Context = new global::Android.App.Application();
+                Xamarin.Forms.Application.Current = null;
                 if (boot)
                 {
                     var intent = new Intent(Intent.ActionBootCompleted);

@@ -1,4 +1,4 @@
-// Stand-in for FFImageLoading (not served here): loads an image stream and reads its pixel size from the PNG, GIF, BMP or JPEG header.
+// Stand-in for FFImageLoading (not served here): loads an image stream and reads its pixel size from the PNG or JPEG header.
 using System;
 using System.IO;
 using System.Threading;
@@ -75,16 +75,6 @@ namespace FFImageLoading
             if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
             {
                 return Size(BigEndian(b, 16, 4), BigEndian(b, 20, 4));
-            }
-            // GIF: logical screen size, little-endian.
-            if (b.Length >= 10 && b[0] == 'G' && b[1] == 'I' && b[2] == 'F')
-            {
-                return Size(b[6] | b[7] << 8, b[8] | b[9] << 8);
-            }
-            // BMP: BITMAPINFOHEADER width and height (height negative for top-down rows).
-            if (b.Length >= 26 && b[0] == 'B' && b[1] == 'M')
-            {
-                return Size(BitConverter.ToInt32(b, 18), Math.Abs(BitConverter.ToInt32(b, 22)));
             }
             // JPEG: walk the segments up to a start-of-frame marker, which holds height then width.
             if (b.Length >= 4 && b[0] == 0xFF && b[1] == 0xD8)

@@ -1,15 +1,12 @@
-// Stand-in for Microsoft.AppCenter (not served here): starting the SDK sends nothing; it only remembers what was started.
+// Stand-in for Microsoft.AppCenter (not served here): starting the SDK sends nothing.
 using System;
 
 namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        internal static Type[] StartedServices;
-
         public static void Start(string appSecret, params Type[] services)
         {
-            StartedServices = services;
         }
     }
 }

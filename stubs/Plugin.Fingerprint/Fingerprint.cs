@@ -43,13 +43,10 @@ namespace Plugin.Fingerprint
 {
     public static class CrossFingerprint
     {
-        static Func<Android.App.Activity> activityResolver;
-
         public static IFingerprint Current { get; } = new Sensor();
 
         public static void SetCurrentActivityResolver(Func<Android.App.Activity> resolver)
         {
-            activityResolver = resolver;
         }
 
         /// <summary>The phone has one enrolled fingerprint; the user's answer to the prompt decides.</summary>

@@ -42,7 +42,7 @@ namespace SchoolService
                     JsonArray events = Copy(Rows("Events").Where(e => Text(e["StuRefNum"]) != null ? children.Contains(Text(e["StuRefNum"]))
                         : Text(e["BuildingNum"]) == "0" || buildings.Contains(Text(e["BuildingNum"]))));
                     // The family's unread push messages are listed too, as push notification events (type 9) for everyone.
-                    foreach (JsonObject message in Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0"))
+                    foreach (JsonObject message in Unread(famRefNum))
                     {
                         events.Add(new JsonObject { ["EventType"] = 9, ["BuildingNum"] = "0", ["Title"] = Text(message["title"]), ["Detail"] = Text(message["message"]),
                             ["StartDate"] = Text(message["UpdateDate"]), ["EndDate"] = Text(message["UpdateDate"]) });
@@ -50,7 +50,7 @@ namespace SchoolService
                     return Reply("OK", "dt_Data", events);
                 }
                 case "CheckUnReadPushNotifications":
-                    return Reply("OK", "dt_Data", Copy(Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0")));
+                    return Reply("OK", "dt_Data", Copy(Unread(famRefNum)));
                 case "UpdatePushNotificationStatus":
                 {
                     // dateTime is the message's UpdateDate written in the phone's culture.
@@ -62,7 +62,7 @@ namespace SchoolService
                             message["status"] = 1;
                         }
                     }
-                    return Reply("OK", "dt_Data", Copy(Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0")));
+                    return Reply("OK", "dt_Data", Copy(Unread(famRefNum)));
                 }
                 case "LoadDeviceAlertSettings":
                     return Reply("OK", "dt_Data", new JsonArray(DeviceAlerts(family, Arg(form, "DeviceToken")).DeepClone()));
@@ -223,6 +223,11 @@ namespace SchoolService
                 #endregion
             }
             return PaymentAnswer(method, form, family) ?? Reply("Error");
+        }
+
+        IEnumerable<JsonObject> Unread(string famRefNum)
+        {
+            return Rows("PushMessages").Where(m => Text(m["FamRefNum"]) == famRefNum && Text(m["status"]) == "0");
         }
 
         JsonObject DeviceAlerts(JsonObject family, string deviceToken)

@@ -199,13 +199,18 @@ namespace SchoolService
             }
         }
 
+        JsonObject District(Dictionary<string, string> form)
+        {
+            return Rows("Districts").FirstOrDefault(d => Text(d["PIN"]) == Arg(form, "siteCode"));
+        }
+
         JsonObject Answer(string method, Dictionary<string, string> form, string authorization)
         {
             switch (method)
             {
                 case "ReturnSiteCodeData":
                 {
-                    JsonObject district = Rows("Districts").FirstOrDefault(d => Text(d["PIN"]) == Arg(form, "siteCode"));
+                    JsonObject district = District(form);
                     JsonArray sites = new JsonArray();
                     if (district != null)
                     {
@@ -215,7 +220,7 @@ namespace SchoolService
                 }
                 case "ReturnSiteData":
                 {
-                    JsonObject district = Rows("Districts").FirstOrDefault(d => Text(d["PIN"]) == Arg(form, "siteCode"));
+                    JsonObject district = District(form);
                     if (district == null)
                     {
                         return Reply("NoData");

@@ -21,11 +21,10 @@ namespace SchoolService
             {
                 bool bank = Arg(form, "token_type") == "bank_account";
                 string number = bank ? Arg(form, "bank_account_number") : Arg(form, "card_number").Replace(" ", "");
-                string error = TokenError(form, bank, number);
+                JsonObject error = TokenError(form, bank, number);
                 if (error != null)
                 {
-                    string[] parts = error.Split(':');
-                    return new JsonObject { ["errors"] = new JsonArray(new JsonObject { ["code"] = parts[0], ["message"] = parts[1] }) };
+                    return new JsonObject { ["errors"] = new JsonArray(error) };
                 }
                 string id = NewId("tok_");
                 string ending = number.Substring(number.Length - 4);
@@ -34,60 +33,60 @@ namespace SchoolService
                     ["method_type"] = bank ? "bank_account" : "credit_card",
                     ["AccountData"] = bank ? (Arg(form, "bank_account_type") == "checking" ? "Checking" : "Savings") + " account ending in " + ending : "Card ending in " + ending
                 };
-                return new JsonObject { ["id"] = id, ["token_type"] = Text(tokens[id]["method_type"]), ["last_4"] = ending };
+                return new JsonObject { ["id"] = id };
             }
         }
 
         /// <summary>
-        /// "code:message" for the first missing or wrong item, null when the data is complete.
+        /// The error item {code, message} for the first missing or wrong item, null when the data is complete.
         /// </summary>
-        string TokenError(Dictionary<string, string> form, bool bank, string number)
+        JsonObject TokenError(Dictionary<string, string> form, bool bank, string number)
         {
             if (Arg(form, "public_api_key") == "" || !Rows("LunchAccounts").Any(a => Text(a["public_key"]) == Arg(form, "public_api_key")))
             {
-                return "invalid_api_key:The public API key is not valid.";
+                return new JsonObject { ["code"] = "invalid_api_key", ["message"] = "The public API key is not valid." };
             }
             if (bank)
             {
                 if (number.Length < 4 || number.Length > 17 || !number.All(char.IsDigit))
                 {
-                    return "invalid_account_number:The bank account number is not valid.";
+                    return new JsonObject { ["code"] = "invalid_account_number", ["message"] = "The bank account number is not valid." };
                 }
                 if (Arg(form, "bank_routing_number").Length != 9 || !Arg(form, "bank_routing_number").All(char.IsDigit))
                 {
-                    return "invalid_routing_number:The routing number must be 9 digits.";
+                    return new JsonObject { ["code"] = "invalid_routing_number", ["message"] = "The routing number must be 9 digits." };
                 }
                 if (Arg(form, "bank_account_holder_first_name").Trim() == "" || Arg(form, "bank_account_holder_last_name").Trim() == "")
                 {
-                    return "missing_holder_name:The account holder's name is required.";
+                    return new JsonObject { ["code"] = "missing_holder_name", ["message"] = "The account holder's name is required." };
                 }
                 if (Arg(form, "bank_account_type") != "checking" && Arg(form, "bank_account_type") != "savings")
                 {
-                    return "invalid_account_type:The account type must be checking or savings.";
+                    return new JsonObject { ["code"] = "invalid_account_type", ["message"] = "The account type must be checking or savings." };
                 }
                 return null;
             }
             if (number.Length < 13 || number.Length > 19 || !number.All(char.IsDigit))
             {
-                return "invalid_card_number:The card number is not valid.";
+                return new JsonObject { ["code"] = "invalid_card_number", ["message"] = "The card number is not valid." };
             }
             if (Arg(form, "csc").Length < 3 || Arg(form, "csc").Length > 4 || !Arg(form, "csc").All(char.IsDigit))
             {
-                return "invalid_csc:The card security code is not valid.";
+                return new JsonObject { ["code"] = "invalid_csc", ["message"] = "The card security code is not valid." };
             }
             int.TryParse(Arg(form, "card_exp_month"), out int month);
             int.TryParse(Arg(form, "card_exp_year"), out int year);
             if (month < 1 || month > 12 || year < 2000 || year > 9999)
             {
-                return "invalid_expiration:The expiration date is not valid.";
+                return new JsonObject { ["code"] = "invalid_expiration", ["message"] = "The expiration date is not valid." };
             }
             if (new DateTime(year, month, 1).AddMonths(1) <= DateTime.Today)
             {
-                return "card_expired:The card has expired.";
+                return new JsonObject { ["code"] = "card_expired", ["message"] = "The card has expired." };
             }
             if (Arg(form, "card_owner_name").Trim() == "")
             {
-                return "missing_owner_name:The card owner's name is required.";
+                return new JsonObject { ["code"] = "missing_owner_name", ["message"] = "The card owner's name is required." };
             }
             return null;
         }

@@ -55,13 +55,6 @@ namespace Telerik.XamarinForms.PdfViewer
                 return;
             }
             int pages = Regex.Matches(text, @"/Type\s*/Page(?![A-Za-z])").Count;
-            if (pages == 0)
-            {
-                foreach (Match count in Regex.Matches(text, @"/Count\s+(\d+)"))
-                {
-                    pages = Math.Max(pages, int.Parse(count.Groups[1].Value));
-                }
-            }
             description.Text = "PDF document: " + pages + (pages == 1 ? " page" : " pages");
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xunit;
 
@@ -20,7 +21,9 @@ namespace WelviVan.Tests
             return app.Do("tap View Students");
         }
 
-        static List<string> Lines(string screen) => screen.Split('\n').Select(l => l.Trim(' ', '-')).ToList();
+        /// <summary>Whether the screen has these lines, in this order (a row's leading "- " aside).</summary>
+        static bool InOrder(string screen, params string[] lines) =>
+            Regex.IsMatch(screen, "(?m)" + string.Join("[\\s\\S]*", lines.Select(l => "^[ -]*" + Regex.Escape(l) + "\r?$")));
 
         /// <summary>Whether the week strip marks the day (its dot under the date) as having assignments.</summary>
         static bool Marked(int day)
@@ -111,13 +114,12 @@ namespace WelviVan.Tests
             {
                 app.LogIn();
                 OpenForIda(app);
-                var lines = Lines(app.Do("tap NEWS"));
-                Assert.True(lines.IndexOf("UNREAD NEWS") < lines.IndexOf("Bring rain boots.") && lines.IndexOf("Choir sings at noon.") > 0 && !lines.Contains("READ NEWS"));
+                var screen = app.Do("tap NEWS");
+                Assert.True(InOrder(screen, "UNREAD NEWS", "Bring rain boots.") && InOrder(screen, "UNREAD NEWS", "Choir sings at noon.") && !InOrder(screen, "READ NEWS"));
 
                 Assert.Contains("Academic News", app.Do("tap Bring rain boots."));
                 Assert.Contains("send message/rfc822 to areed@example.com", app.Do("tap areed@example.com"));
-                lines = Lines(app.Do("back"));
-                Assert.True(lines.IndexOf("Choir sings at noon.") < lines.IndexOf("READ NEWS") && lines.IndexOf("READ NEWS") < lines.IndexOf("Bring rain boots."));
+                Assert.True(InOrder(app.Do("back"), "Choir sings at noon.", "READ NEWS", "Bring rain boots."));
 
                 app.Do("swipe Choir sings at noon.");
 
@@ -126,8 +128,8 @@ namespace WelviVan.Tests
                 app.Do("type Password pw");
                 app.Do("tap VERIFY");
                 OpenForIda(app);
-                lines = Lines(app.Do("tap NEWS"));
-                Assert.True(!lines.Contains("UNREAD NEWS") && lines.IndexOf("READ NEWS") < lines.IndexOf("Bring rain boots.") && lines.IndexOf("READ NEWS") < lines.IndexOf("Choir sings at noon."));
+                screen = app.Do("tap NEWS");
+                Assert.True(!InOrder(screen, "UNREAD NEWS") && InOrder(screen, "READ NEWS", "Bring rain boots.") && InOrder(screen, "READ NEWS", "Choir sings at noon."));
             }
         }
 

@@ -70,9 +70,7 @@ namespace WelviVan.Tests
                 app.LogIn();
                 app.Do("tap attendance");
                 var screen = Choose(app, "Ida", "Tom");
-                Assert.True(screen.IndexOf("Tom's Absences") < screen.IndexOf("Unexcused, period 1"));
-                Assert.True(screen.IndexOf("Unexcused, period 1") < screen.IndexOf("Ida's Absences"));
-                Assert.True(screen.IndexOf("Ida's Absences") < screen.IndexOf("Excused: dentist"));
+                Assert.Matches("(?s)Tom's Absences.*Unexcused, period 1.*Ida's Absences.*Excused: dentist", screen);
 
                 screen = app.Do("tap Excused: dentist");
                 Assert.Contains("Absence Info", screen);

@@ -40,10 +40,7 @@ namespace WelviVan.Tests
         /// <param name="rows">A JSON object of tables; each array is added to the base table of the same name.</param>
         public AppSession(string rows = "{}")
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
             Site = "localhost:" + port;
 
             var data = JsonNode.Parse(BaseData.Replace("{site}", Site)).AsObject();
@@ -90,6 +87,15 @@ namespace WelviVan.Tests
             App.LunchList = new ObservableCollection<LunchModel>();
             App.LanguagePreference = "en";
             return Phone.Start(typeof(MainActivity).Assembly, false);
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public string Do(string command) => Phone.Do(command);

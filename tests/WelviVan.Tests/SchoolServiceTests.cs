@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -28,10 +27,7 @@ namespace WelviVan.Tests
         {
             string dataFile = Path.GetTempFileName();
             File.WriteAllText(dataFile, Data);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = AppSession.FreePort();
             WebApplication service = SchoolService.Program.Start(dataFile, port);
             try
             {
