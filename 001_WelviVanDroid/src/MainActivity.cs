@@ -103,6 +103,13 @@ namespace WelviVan.Droid
         {
             base.OnNewIntent(intent);
 
+            // A tapped notification carries its NotificationPayload JSON; it is routed only once the
+            // main screen shows, as HandleNotification needs.
+            var payload = intent.GetStringExtra("NotificationPayload");
+            if (payload != null && Xamarin.Forms.Application.Current.MainPage is WelviVan.Views.MainApp.MainMasterPage)
+            {
+                _ = CurrentApp.HandleNotification(payload);
+            }
         }
 
         public void ShowToast(string message)

@@ -36,6 +36,11 @@ namespace WelviVan
         public static ObservableCollection<TeacherData> TeachersList = new ObservableCollection<TeacherData>();
         public static ObservableCollection<LunchModel> LunchList = new ObservableCollection<LunchModel>();
         public static string LanguagePreference = "en";
+        public App()
+		{
+			InitializeComponent();
+
+        }
 
         internal static View CreateTabHeaderView()
         {

@@ -181,6 +181,11 @@ namespace Android.Content
             return this;
         }
 
+        public string GetStringExtra(string name)
+        {
+            return Extras.TryGetValue(name, out object value) ? value as string : null;
+        }
+
         public static Intent CreateChooser(Intent target, string title)
         {
             var chooser = new Intent(ActionChooser);
@@ -262,7 +267,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Tiramisu = 33,
         UpsideDownCake = 34
     }
 

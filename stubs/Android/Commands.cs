@@ -41,6 +41,7 @@ namespace Xamarin.Forms.Platform.Android
                     case "refresh": return Refresh();
                     case "back": return Back();
                     case "answer": return Answer(rest);
+                    case "notify": return Notify(rest);
                     case "show": return null;
                     default: return "unknown command: " + words[0];
                 }
@@ -404,6 +405,19 @@ namespace Xamarin.Forms.Platform.Android
                 Prompts.Remove(prompt);
             }
             prompt.Answer(button ?? text);
+            return null;
+        }
+
+        /// <summary>The user taps a notification: a new intent with its payload goes to the running activity.</summary>
+        static string Notify(string payload)
+        {
+            if (activity == null)
+            {
+                return "the app is not running";
+            }
+            var intent = new global::Android.Content.Intent(activity, activity.GetType());
+            intent.Extras["NotificationPayload"] = payload;
+            StartActivity(intent);
             return null;
         }
 

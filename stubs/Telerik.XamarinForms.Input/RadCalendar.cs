@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using Telerik.XamarinForms.Input.Calendar;
@@ -25,29 +24,13 @@ namespace Telerik.XamarinForms.Input
         Func<CalendarCell, CalendarCellStyle> setStyleForCell;
         double titleHeight = 40;
         DisplayMode dayNamesDisplayMode = DisplayMode.Show;
-        readonly List<Element> watchedAncestors = new List<Element>();
-        Page page;
 
         public RadCalendar()
         {
-            NavigationBehavior = new CalendarNavigationBehavior(this);
-            WatchAncestors();
             Draw();
         }
 
         public event EventHandler<CalendarSelectionChangedEventArgs<object>> SelectionChanged;
-
-        public event EventHandler SelectedDateChanged;
-
-        /// <summary>
-        /// Raised each time the page holding the calendar appears.
-        /// </summary>
-        public event EventHandler Appearing;
-
-        /// <summary>
-        /// Raised when the month title is tapped.
-        /// </summary>
-        public event EventHandler Tapped;
 
         public DateTime? SelectedDate
         {
@@ -112,25 +95,7 @@ namespace Telerik.XamarinForms.Input
             }
         }
 
-        public DateRange VisibleDateRange => new DateRange(displayDate, displayDate.AddMonths(1).AddDays(-1));
-
-        /// <summary>
-        /// The shown month, counted in months from January of year 1.
-        /// </summary>
-        public int BoundPageIndex
-        {
-            get => (displayDate.Year - 1) * 12 + displayDate.Month - 1;
-            set => ShowMonth(DateTime.MinValue.AddMonths(value));
-        }
-
-        public CalendarNavigationBehavior NavigationBehavior { get; }
-
-        /// <summary>
-        /// Draws the cells again with the current styles; the argument is not used.
-        /// </summary>
-        public void SetStyle(object context) => Draw();
-
-        internal void ShowMonth(DateTime month)
+        void ShowMonth(DateTime month)
         {
             displayDate = new DateTime(month.Year, month.Month, 1);
             Draw();
@@ -141,7 +106,6 @@ namespace Telerik.XamarinForms.Input
             SelectedDates = SelectedDate.HasValue ? new[] { SelectedDate.Value } : new DateTime[0];
             Draw();
             SelectionChanged?.Invoke(this, new CalendarSelectionChangedEventArgs<object>());
-            SelectedDateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         void OnAppointmentsSourceChanged(object oldValue, object newValue)
@@ -204,11 +168,10 @@ namespace Telerik.XamarinForms.Input
             if (TitleHeight > 0)
             {
                 var title = new Label { Text = displayDate.ToString("MMMM yyyy"), HorizontalOptions = LayoutOptions.CenterAndExpand };
-                title.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => Tapped?.Invoke(this, EventArgs.Empty)) });
                 var back = new Label { Text = "<" };
-                back.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => NavigationBehavior.NavigateBack(1)) });
+                back.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => ShowMonth(displayDate.AddMonths(-1))) });
                 var forward = new Label { Text = ">" };
-                forward.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => NavigationBehavior.NavigateForward(1)) });
+                forward.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => ShowMonth(displayDate.AddMonths(1))) });
                 layout.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, HeightRequest = TitleHeight, Children = { back, title, forward } });
             }
             layout.Children.Add(grid);
@@ -274,74 +237,6 @@ namespace Telerik.XamarinForms.Input
         }
 
         static T Read<T>(object target, string name) => target.GetType().GetProperty(name)?.GetValue(target) is T value ? value : default;
-
-        /// <summary>
-        /// Follows the calendar's ancestors until it reaches a page, so Appearing can follow that
-        /// page's Appearing; the chain is walked again when any ancestor moves.
-        /// </summary>
-        void WatchAncestors()
-        {
-            foreach (Element element in watchedAncestors)
-            {
-                element.PropertyChanged -= OnAncestorPropertyChanged;
-            }
-            watchedAncestors.Clear();
-            if (page != null)
-            {
-                page.Appearing -= OnPageAppearing;
-                page = null;
-            }
-            for (Element element = this; element != null; element = element.Parent)
-            {
-                if (element is Page found)
-                {
-                    page = found;
-                    page.Appearing += OnPageAppearing;
-                    break;
-                }
-                watchedAncestors.Add(element);
-                element.PropertyChanged += OnAncestorPropertyChanged;
-            }
-        }
-
-        void OnAncestorPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == nameof(Parent))
-            {
-                WatchAncestors();
-            }
-        }
-
-        void OnPageAppearing(object sender, EventArgs e) => Appearing?.Invoke(this, EventArgs.Empty);
-    }
-
-    public class CalendarNavigationBehavior
-    {
-        readonly RadCalendar calendar;
-
-        internal CalendarNavigationBehavior(RadCalendar calendar)
-        {
-            this.calendar = calendar;
-        }
-
-        public void NavigateBack(int months) => calendar.ShowMonth(calendar.VisibleDateRange.StartDate.AddMonths(-months));
-
-        public void NavigateForward(int months) => calendar.ShowMonth(calendar.VisibleDateRange.StartDate.AddMonths(months));
-    }
-
-    public class DateRange
-    {
-        internal DateRange(DateTime startDate, DateTime endDate)
-        {
-            StartDate = startDate;
-            EndDate = endDate;
-        }
-
-        public DateTime StartDate { get; }
-
-        public DateTime EndDate { get; }
-
-        public bool Contains(DateTime date) => date.Date >= StartDate && date.Date <= EndDate;
     }
 
     public enum CalendarViewMode

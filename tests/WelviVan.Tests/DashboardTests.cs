@@ -1,7 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
+using WelviVan.Helpers;
 using WelviVan.Models;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace WelviVan.Tests
@@ -60,18 +61,12 @@ namespace WelviVan.Tests
             using (var app = Start())
             {
                 app.LogIn();
-                var log = new StringWriter();
-                var console = Console.Out;
-                Console.SetOut(log);
-                try
-                {
-                    Assert.Contains("Picture day", app.Do("refresh"));
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-                Assert.Contains("LoadDashboardEvents OK", log.ToString());
+                // The push message is marked read elsewhere; the dashboard drops it only when refreshed.
+                Phone.Post(async () => await EventsCommon.UpdatePushNotificationStatus(new DateTime(2026, 3, 1, 9, 0, 0).ToString()));
+                Assert.Contains("Early dismissal", app.Screen);
+                var screen = app.Do("refresh");
+                Assert.DoesNotContain("Early dismissal", screen);
+                Assert.Contains("Picture day", screen);
             }
         }
 

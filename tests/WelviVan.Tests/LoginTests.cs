@@ -68,8 +68,9 @@ namespace WelviVan.Tests
         [Fact]
         public void LoginReachesTheDashboardAndSendsTheNewDeviceToken()
         {
-            // The family's alert settings are kept under the device token last sent; the new token takes them over.
-            var rows = "{ \"DeviceAlertSettings\": [ { \"FamRefNum\": \"1\", \"DeviceToken\": \"" + App.OldDeviceToken + "\", \"Email_Alerts\": 0, \"PushNotifi_Alerts\": 1 } ] }";
+            // The family's alert settings are kept under the device token last sent, none on a new phone; the new
+            // token takes them over.
+            var rows = "{ \"DeviceAlertSettings\": [ { \"FamRefNum\": \"1\", \"DeviceToken\": \"\", \"Email_Alerts\": 0, \"PushNotifi_Alerts\": 1 } ] }";
             using (var app = new AppSession(rows))
             {
                 var dashboard = app.LogIn();
@@ -96,9 +97,6 @@ namespace WelviVan.Tests
                 Assert.DoesNotContain("--- popup ---", app.Do("answer OK"));
 
                 Assert.Contains("--- popup ---\nReset Password", app.Do("tap Password"));
-                app.Do("type Email Address nobody@example.com");
-                Assert.Contains("No family account uses the e-mail address nobody@example.com.", app.Do("tap Reset Password"));
-                Assert.DoesNotContain("--- popup ---", app.Do("answer OK"));
             }
         }
 

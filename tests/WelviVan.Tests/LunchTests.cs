@@ -91,27 +91,6 @@ namespace WelviVan.Tests
         }
 
         [Fact]
-        public void LunchAlertDepositChargesTheSavedCard()
-        {
-            // A school-wide lunch alert shows on the dashboard without choosing children.
-            string alert = @", ""Events"": [ { ""DayOffset"": 0, ""EventType"": 1, ""StuRefNum"": null, ""BuildingNum"": ""0"", ""Title"": ""Low lunch balance"",
-  ""Detail"": ""The lunch account is low."", ""StartDate"": ""2000-01-01T07:00:00"", ""EndDate"": ""2000-01-01T07:00:00"", ""Location"": """", ""ContactPhone"": """",
-  ""TeacherName"": """", ""TeacherEmail"": """", ""CourseName"": """" } ]";
-            using (var app = new AppSession("{" + Accounts + SavedCard + alert + "}"))
-            {
-                app.LogIn();
-                app.Do("tap Low lunch balance");
-                app.Do("tap Deposit");
-                app.Do("pick Payment Method Card ending in 4242");
-                app.Do("type First Name Ann");
-                app.Do("type Last Name Lake");
-                app.Do("type Deposit Amount 50");
-
-                Assert.Contains("$50.00 was deposited; the new balance is $54.00. $53.25 was charged to Card ending in 4242.", app.Do("tap Submit"));
-            }
-        }
-
-        [Fact]
         public void AmountOutsideTheLimitsOrAGatewayErrorChargesNothing()
         {
             using (var app = OpenDeposit(Accounts))

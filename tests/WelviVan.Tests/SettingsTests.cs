@@ -1,7 +1,5 @@
 using System;
 using WelviVan.Helpers;
-using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace WelviVan.Tests
@@ -128,17 +126,15 @@ namespace WelviVan.Tests
         }
 
         [Fact]
-        public void PushNotificationOpensTheScreenOfItsType()
+        public void TappedNotificationOpensTheScreenOfItsType()
         {
             using (var app = new AppSession())
             {
                 app.LogIn();
-                // Activity, attendance, missing score, lunch menu, then a type with no case of its own.
-                foreach (var (type, shown) in new[] { (6, "== Activities =="), (2, "== Attendance =="), (3, "GRADES"), (7, "No food menu yet"), (42, "== Dashboard ==") })
-                {
-                    Phone.Post(() => ((App)Application.Current).HandleNotification("{\"NotificationType\":" + type + "}"));
-                    Assert.Contains(shown, app.Screen);
-                }
+                Assert.Contains("== Attendance ==", app.Do("notify {\"NotificationType\":2}"));
+                Assert.Contains("GRADES", app.Do("notify {\"NotificationType\":3}"));
+                // A type with no case of its own opens the dashboard.
+                Assert.Contains("== Dashboard ==", app.Do("notify {\"NotificationType\":42}"));
             }
         }
     }

@@ -1,9 +1,12 @@
 using Acr.UserDialogs;
 using CarouselView.FormsPlugin.Abstractions;
+using WelviVan.Constant;
 using WelviVan.CustomControl;
 using WelviVan.Models;
 using WelviVan.Services;
+using WelviVan.Services.Provider.AzureFunction;
 using WelviVan.ViewModels.Dashboard;
+using WelviVan.ViewModels.MainApp.Dashboard;
 using WelviVan.Views.MainApp.Base;
 using System;
 using System.Collections.Generic;

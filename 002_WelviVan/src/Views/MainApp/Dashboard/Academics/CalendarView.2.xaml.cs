@@ -1,4 +1,5 @@
 using CarouselView.FormsPlugin.Abstractions;
+using WelviVan.DependencyServices.DBDataManager;
 using Acr.UserDialogs;
 using System.Net.Http;
 using Xamarin.Essentials;
@@ -6,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
 
+using WelviVan.Services.SchoolApp;
 using WelviVan.ViewModels;
 namespace WelviVan.Views.MainApp.Dashboard.Academics
 {

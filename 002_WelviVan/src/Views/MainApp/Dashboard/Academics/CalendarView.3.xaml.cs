@@ -6,6 +6,8 @@ using WelviVan.Helpers;
 
 namespace WelviVan.Views.MainApp.Dashboard.Academics
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+
     public partial class CalendarView : ContentView
     {
         // Builds one week of the calendar: a column per day from Sunday to Saturday.
