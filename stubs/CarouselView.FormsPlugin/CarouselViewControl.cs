@@ -88,7 +88,7 @@ namespace CarouselView.FormsPlugin.Abstractions
             set => SetValue(CurrentPageIndicatorTintColorProperty, value);
         }
 
-        public object CurrentItem => Position >= 0 && Position < Items.Length ? Items[Position] : null;
+        object CurrentItem => Position >= 0 && Position < Items.Length ? Items[Position] : null;
 
         object[] Items => ItemsSource?.Cast<object>().ToArray() ?? new object[0];
 
