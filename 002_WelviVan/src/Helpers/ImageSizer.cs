@@ -43,8 +43,8 @@ namespace WelviVan.Helpers
 
             task.Error((e) =>
             {
-                // Only the inner exception is passed on, so the caller never sees the outer error.
-                tcs.TrySetException(e.InnerException);
+                // The inner exception is passed on when there is one, otherwise the error itself.
+                tcs.TrySetException(e.InnerException ?? e);
             })
             .Success((info, result) =>
             {
