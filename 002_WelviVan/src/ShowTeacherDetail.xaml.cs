@@ -58,10 +58,6 @@ namespace WelviVan
                 }
             };
 
-            // The close image is already in the Children initializer, so this Add puts the same
-            // view in the layout a second time.
-            stackImageCourse.Children.Add(img_close);
-
             Image imgTeacher = new Image
             {
                 HeightRequest = 65
@@ -202,12 +198,12 @@ namespace WelviVan
         }
 
         /// <summary>
-        /// The sender must be a Label; its Text is handed to the phone's mail feature.
+        /// The sender must be a Label; its text, set through FormattedText, is handed to the phone's mail feature.
         /// </summary>
         void OnEmailClicked(System.Object sender)
         {
             var lbl = (Label)sender;
-            App.PhoneFeatureService.Email(lbl.Text);
+            App.PhoneFeatureService.Email(lbl.Text ?? lbl.FormattedText?.ToString());
         }
 
         /// <summary>
