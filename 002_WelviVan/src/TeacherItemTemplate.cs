@@ -83,8 +83,8 @@ public class TeacherItemTemplate : ViewCell
             if (BindingContext != null)
             {
                 // Reads CourseInfo through dynamic, so the bound item only needs a property of
-                // that name, checked at run time. A null value makes the IndexOf call below throw.
-                string vm = ((dynamic)BindingContext).CourseInfo;
+                // that name, checked at run time. A null value is treated as empty text.
+                string vm = ((dynamic)BindingContext).CourseInfo ?? string.Empty;
                 // Finds the second line break. Example: "A\nB\nC" gives 3, so the text becomes
                 // "A\nB..." and only two lines show. With fewer than two breaks the result is -1
                 // and the text is kept whole.
