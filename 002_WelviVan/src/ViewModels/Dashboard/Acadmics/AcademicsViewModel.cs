@@ -650,7 +650,7 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
 
                                 if (WebService.WebService.CheckStatus(status))
                                 {
-                                    if (response.dt_Data != null)
+                                    if (response.dt_Data != null && response.dt_Data.Any())
                                     {
                                         foreach (var item in response.dt_Data)
                                         {
@@ -870,7 +870,7 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                                     // exactly, so any change on the server to one of these fields
                                     // makes the item count as unread again.
                                     var checkNews = App.Database != null ? Helpers.Database._database.Table<SaveNewsModel>().ToListAsync().Result.
-                                    Where(a => a.StuRefNum.ToString().ToLower() == item.StuRefNum.ToLower() &&
+                                    Where(a => a.StuRefNum?.ToLower() == item.StuRefNum?.ToLower() &&
                                     a.CourseInfo.ToLower() == item.CourseInfo.ToLower() &&
                                     a.TeacherName.ToLower() == item.TeacherName.ToLower() &&
                                     a.TeacherEmail.ToLower() == item.TeacherEmail.ToLower() &&
