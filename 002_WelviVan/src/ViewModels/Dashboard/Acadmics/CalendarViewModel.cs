@@ -142,10 +142,10 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                     }
 
                     // Runs after any re-indexing above, so CurrentSelectedDate ends on the
-                    // Saturday of the week now at value; -1 is what a cleared carousel reports.
+                    // Saturday of the week now selected; -1 is what a cleared carousel reports.
                     if (BindingCalendarsDataList != null && value != -1 && BindingCalendarsDataList.Count > 0)
                     {
-                        CurrentSelectedDate = BindingCalendarsDataList[value].Saturday.SetDate;
+                        CurrentSelectedDate = BindingCalendarsDataList[_SelectedIndex].Saturday.SetDate;
                     }
                 }
                 catch (Exception ex) { }
