@@ -16,6 +16,7 @@ namespace WelviVan.Tests
   { 'EventType': 1, 'StuRefNum': '11', 'BuildingNum': '1', 'Title': 'Low lunch balance', 'Detail': 'Ida has $2.00 left.' },
   { 'EventType': 2, 'StuRefNum': '12', 'BuildingNum': '2', 'Title': 'Absence recorded', 'Detail': 'Tom missed period 3.', 'StartDate': '2026-03-02T09:00:00' },
   { 'EventType': 3, 'StuRefNum': '11', 'BuildingNum': '1', 'Title': 'Missing score', 'Detail': 'Fractions quiz not turned in.', 'TeacherName': 'Ann Moss', 'TeacherEmail': 'amoss@example.com', 'CourseName': 'Math 4' },
+  { 'EventType': 3, 'StuRefNum': '11', 'BuildingNum': '1', 'Title': 'Missing lab', 'Detail': 'Plant lab not turned in.', 'TeacherName': 'Ann Moss', 'TeacherEmail': 'amoss@example.com', 'CourseName': 'Science 4' },
   { 'EventType': 4, 'StuRefNum': '12', 'BuildingNum': '2', 'Title': 'Late score', 'Detail': 'Essay turned in late.', 'TeacherName': 'Ben Kent', 'TeacherEmail': 'bkent@example.com', 'CourseName': 'English 7' },
   { 'EventType': 5, 'StuRefNum': '12', 'BuildingNum': '2', 'Title': 'Grade alert', 'Detail': 'Science 7 is at 61%.', 'TeacherName': 'Cal Day', 'TeacherEmail': 'cday@example.com', 'CourseName': 'Science 7' },
   { 'EventType': 6, 'StuRefNum': '11', 'BuildingNum': '1', 'Title': 'Zoo trip', 'Detail': 'Bring a lunch.', 'Location': 'City Zoo, 5 Park Ave', 'ContactPhone': '555-0199', 'StartDate': '2026-03-04T09:00:00', 'EndDate': '2026-03-04T13:00:00' },
@@ -51,6 +52,7 @@ namespace WelviVan.Tests
                 Assert.Equal(new long[] { 11 }, App.SelectedStudents.Select(s => s.StuRefNum));
                 Assert.Contains("Zoo trip", screen);
                 Assert.Contains("Missing score", screen);
+                Assert.Contains("Missing lab", screen);
                 Assert.DoesNotContain("Grade alert", screen);
             }
         }

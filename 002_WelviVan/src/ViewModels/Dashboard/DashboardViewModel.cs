@@ -155,11 +155,11 @@ namespace WelviVan.ViewModels.Dashboard
                             vm.CourseName = item.CourseName;
                         }
 
-                        // Events sharing type, eventID and student reference count as one; the
-                        // later match only adds its student to the first one's list.
-                        if (DashboardeventSource.Any(t => t.EventType == vm.EventType && t.eventID == vm.eventID && t.StuRefNum == vm.StuRefNum))
+                        // Events sharing type, eventID, student reference, title, detail and start date
+                        // count as one; the later match only adds its student to the first one's list.
+                        if (DashboardeventSource.Any(t => t.EventType == vm.EventType && t.eventID == vm.eventID && t.StuRefNum == vm.StuRefNum && t.Title == vm.Title && t.Detail == vm.Detail && t.StartDate == vm.StartDate))
                         {
-                            var Eventmodel = DashboardeventSource.FirstOrDefault(t => t.EventType == vm.EventType && t.eventID == vm.eventID && t.StuRefNum == vm.StuRefNum);
+                            var Eventmodel = DashboardeventSource.FirstOrDefault(t => t.EventType == vm.EventType && t.eventID == vm.eventID && t.StuRefNum == vm.StuRefNum && t.Title == vm.Title && t.Detail == vm.Detail && t.StartDate == vm.StartDate);
                             Eventmodel?.StuRefNumList.Add(new StuRefNumModel { StuRefNum = selectedStudent.StuRefNum.ToString() });
                         }
                         else
