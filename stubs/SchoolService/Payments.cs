@@ -124,8 +124,7 @@ namespace SchoolService
                 }
                 case "UpdateCustomer":
                 {
-                    // customerID is "" when the customer was made in the same deposit: the family's customer then.
-                    JsonObject customer = Customer(family, Arg(form, "customerID"));
+                    JsonObject customer = Arg(form, "customerID") == "" ? null : Customer(family, Arg(form, "customerID"));
                     if (customer == null)
                     {
                         return new JsonObject { ["statusCode"] = "NoCustomer", ["method_id"] = "", ["message"] = "There is no payment customer for this family." };

@@ -114,6 +114,46 @@ namespace WelviVan.Tests
         }
 
         [Fact]
+        public void AFirstSavedCardMakesTheFamilysPaymentCustomer()
+        {
+            using (var app = OpenDeposit(Accounts))
+            {
+                app.Do("type Card Number 4111111111111111");
+                app.Do("type CSC 123");
+                app.Do("pick Exp Month March");
+                app.Do("pick Exp Year 2040");
+                app.Do("toggle Save this account");
+                Enter(app, "20");
+                Assert.Contains("$22.20 was charged to Card ending in 1111.", app.Do("tap Submit"));
+                app.Do("answer OK");
+                app.Do("answer OK");
+                app.Do("tap Deposit");
+                Assert.Contains("Payment Method: {Card ending in 1111}", app.Do("pick Payment Method Card ending in 1111"));
+            }
+        }
+
+        [Fact]
+        public void AnUnreadableAmountOrADeclinedChargeIsNotReportedAsPaid()
+        {
+            using (var app = OpenDeposit(Accounts.Replace(@"""500""", @"""0""")))
+            {
+                app.Do("type Card Number 4111111111111111");
+                app.Do("type CSC 123");
+                app.Do("pick Exp Month March");
+                app.Do("pick Exp Year 2040");
+                Enter(app, "$20");
+                Assert.Contains("Please enter a valid payment amount.", app.Do("tap Submit"));
+                app.Do("answer OK");
+
+                app.Do("type Deposit Amount 0");
+                var screen = app.Do("tap Submit");
+                Assert.DoesNotContain("successful", screen);
+                app.Do("answer OK");
+                Assert.Contains("Lake Family Account\n$4.00", app.Do("tap Cancel").Replace("\r", ""));
+            }
+        }
+
+        [Fact]
         public void MenusListBreakfastAndLunchAndOpenALink()
         {
             string menus = @"{ ""Menus"": [

@@ -390,7 +390,10 @@ namespace WelviVan.ViewModels.Lunch
                 {
                     // This runs in sequence: the customer data has to come back before the
                     // saved-method list can be built from its dt_Data.
-                    paymentCustomerData = await LoadCustomerPaymentData();
+                    PaymentCustomerData loadedData = await LoadCustomerPaymentData();
+                    if (loadedData == null)
+                        return;
+                    paymentCustomerData = loadedData;
 
                     SaveAccountList = new ObservableCollection<CustomerPaymentMethods>(paymentCustomerData.dt_Data);
 
@@ -637,7 +640,7 @@ namespace WelviVan.ViewModels.Lunch
                 // ran. Whether the charge itself went through shows in
                 // CreateAndChargeTokenmessage, which is checked next.
                 sendResult = await FinalizeOnlineDeposit();
-                // This flag is set to true only by a successful token creation or a successful
+                // This flag is set to true only by a successful token charge or a successful
                 // customer charge. It stays false after a failed charge, and in that case neither
                 // the success message nor the failure message is shown here.
                 if (CreateAndChargeTokenmessage == true)
@@ -737,7 +740,8 @@ namespace WelviVan.ViewModels.Lunch
             }
             catch (Exception ex)
             {
-                return true;
+                UserDialogs.Instance.Alert("Please enter a valid payment amount.", "Error", "OK");
+                return false;
             }
         }
 
@@ -770,6 +774,7 @@ namespace WelviVan.ViewModels.Lunch
                             if (rnCust.statusCode == "OK")// Create new customer passed
                             {
                                 string theCustomerID = rnCust.customerID;
+                                paymentCustomerData.CustomerPaymentID = theCustomerID;
                                 if (savedAccID != "0")
                                 {
                                     await ChargeCustomer(savedAccID);
@@ -779,7 +784,7 @@ namespace WelviVan.ViewModels.Lunch
                                     //create new Token and update customer has the option to save the account
                                     if (saveAccount)
                                     {
-                                        await UpdateCustomerToken(hdn_CustomerPaymentID, theAccountType);
+                                        await UpdateCustomerToken(theCustomerID, theAccountType);
                                     }
                                     else
                                     {
@@ -1027,7 +1032,7 @@ namespace WelviVan.ViewModels.Lunch
                     else
                     {
                         returnValue = await ChargeToken(RegetTokennew.id);
-                        CreateAndChargeTokenmessage = true;
+                        CreateAndChargeTokenmessage = returnValue;
                     }
 
                 }
@@ -1055,7 +1060,7 @@ namespace WelviVan.ViewModels.Lunch
                     else
                     {
                         returnValue = await ChargeToken(RegetTokennew.id);
-                        CreateAndChargeTokenmessage = true;
+                        CreateAndChargeTokenmessage = returnValue;
                     }
                 }
 
@@ -1316,7 +1321,7 @@ namespace WelviVan.ViewModels.Lunch
 
                 var values = new List<KeyValuePair<string, string>>();
 
-                // The customer ID always comes from the loaded customer data, not from a customer
+                // The customer ID comes from the customer data, which also holds a customer
                 // created during this submit.
                 values.Add(new KeyValuePair<string, string>("customer_id", paymentCustomerData.CustomerPaymentID));
                 values.Add(new KeyValuePair<string, string>("charge_amount", a.ToString()));
