@@ -45,7 +45,7 @@ namespace WelviVan.ViewModels.LunchMenu
             set { _IsLinkList = value; OnPropertyChanged("IsLinkList"); }
         }
         /// <summary>
-        /// Adds to MenuLinks without clearing it, so calling twice shows each link twice; on a
+        /// Replaces the contents of MenuLinks with the links of the chosen type; on a
         /// failed status the list and flags keep their earlier state.
         /// </summary>
         public async Task LoadMenuData(bool isBreakfast = false)
@@ -63,6 +63,7 @@ namespace WelviVan.ViewModels.LunchMenu
                 }
                 if (rest.CheckStatus(statusCode) && returnObj.dt_Data != null)
                 {
+                    MenuLinks.Clear();
                     foreach (var item in returnObj.dt_Data)
                     {
                         if (isBreakfast)
