@@ -311,19 +311,18 @@ namespace WelviVan.ViewModels.NotificationSetting
                 {
                     if (result.dt_Data != null)
                     {
-                        if (result.dt_Data != null)
+                        if (result.dt_Data.Length > 0)
                         {
                             // Only the first element is read; an empty array from the server
-                            // throws here and the catch leaves both switches at their defaults
-                            // with Flag still false.
+                            // leaves both switches at their defaults.
                             UseEmailAlertEnable = result.dt_Data[0].Email_Alerts == 0 ? false : true;
                             UsePushNotificationAlertEnable = result.dt_Data[0].PushNotifi_Alerts == 0 ? false : true;
-                            // Flag is set only after both switches are assigned, so loading the
-                            // server values does not post them straight back through
-                            // SaveDeviceAlertSettings.
-                            Flag = true;
                         }
                     }
+                    // Flag is set only after the loaded values are assigned, so loading the
+                    // server values does not post them straight back through
+                    // SaveDeviceAlertSettings.
+                    Flag = true;
 
                 }
             }
