@@ -81,10 +81,10 @@ namespace WelviVan.ViewModels.SchoolCalender
             string FileUrl = string.Empty;
             try
             {
-                if (Model != null)
+                if (Model != null && !string.IsNullOrEmpty(Model.SchoolCalendar))
                 {
-                    // SchoolCalendar is taken as a file ID here, so this URL is built even when
-                    // the value is empty.
+                    // SchoolCalendar is taken as a file ID here; the URL is built only when
+                    // the value is present.
                     FileUrl = $"https://{Settings.SiteUrlToken.ToString()}/ZENRETIX/mobileFiles/{Model.SchoolCalendar}";
                 }
 
@@ -96,8 +96,8 @@ namespace WelviVan.ViewModels.SchoolCalender
                     FileUrl = Model.SchoolCalendar;
                 }
 
-                // Reached only when Model is null, but Model is dereferenced above first, so in
-                // practice the exception path runs instead.
+                // Reached when the building has no calendar value; a null Model is dereferenced
+                // above first, so in that case the exception path runs instead.
                 if (FileUrl == string.Empty)
                 {
                     IsDataLoaded = false;
