@@ -81,6 +81,17 @@ namespace WelviVan.Tests
         }
 
         [Fact]
+        public void ChildAlertSaveFailsWhenTheSessionHasExpired()
+        {
+            using (var app = OpenSettings())
+            {
+                app.Do("tap Tom");
+                Settings.AuthLoginKeyToken = "expired";
+                Assert.Contains("There was a problem updating your settings. Please try again.", app.Do("tap Save"));
+            }
+        }
+
+        [Fact]
         public void ChildAlertSettingsLoadSaveAndReopen()
         {
             using (var app = OpenSettings())

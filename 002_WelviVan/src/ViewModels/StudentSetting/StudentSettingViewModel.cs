@@ -193,39 +193,39 @@ namespace WelviVan.ViewModels.StudentSetting
                 string restBasicAlert = string.Empty;
                 string statusCodeGradeAlert = string.Empty;
 
-                // From here on, every outcome ends in the same success message unless an exception
-                // is thrown.
+                // From here on, a save whose status fails CheckStatus shows the problem message;
+                // otherwise the success message is shown unless an exception is thrown.
                 UserDialogs.Instance.ShowLoading();
                 if (GradeAlertDataList.Count > 0)
                 {
                     statusCodeGradeAlert = await SaveFamilyGradeAlertSettingsData();
                     restBasicAlert = await SaveBasicFamilyAlertSettingsData();
-                    if (!statusCodeGradeAlert.Equals("Error"))
+                    if (WebService.WebService.CheckStatus(statusCodeGradeAlert))
                     {
-                        if (!restBasicAlert.Equals("Error"))
+                        if (WebService.WebService.CheckStatus(restBasicAlert))
                         {
                             await UserDialogs.Instance.AlertAsync("Your settings have been successfully updated.",null,null,null);
                         }
                         else
                         {
-                            await UserDialogs.Instance.AlertAsync("Your settings have been successfully updated.");
+                            await UserDialogs.Instance.AlertAsync("There was a problem updating your settings. Please try again.");
                         }
                     }
                     else
                     {
-                        await UserDialogs.Instance.AlertAsync("Your settings have been successfully updated.");
+                        await UserDialogs.Instance.AlertAsync("There was a problem updating your settings. Please try again.");
                     }
                 }
                 else
                 {
                     restBasicAlert = await SaveBasicFamilyAlertSettingsData();
-                    if (!restBasicAlert.Equals("Error"))
+                    if (WebService.WebService.CheckStatus(restBasicAlert))
                     {
                         await UserDialogs.Instance.AlertAsync("Your settings have been successfully updated.");
                     }
                     else
                     {
-                        await UserDialogs.Instance.AlertAsync("Your settings have been successfully updated.");
+                        await UserDialogs.Instance.AlertAsync("There was a problem updating your settings. Please try again.");
                     }
                 }
             }
@@ -348,7 +348,7 @@ namespace WelviVan.ViewModels.StudentSetting
 
                 var responseTask = await WebService.WebService.GetJSON<ReturnStatus>("SaveFamilyGradeAlerts", nameValueCollection);
                 // If the response carries no statusCode, the result is the literal "Error", which
-                // the caller compares against.
+                // fails the caller's CheckStatus.
                 string status = "Error";
                 if (responseTask.statusCode != null)
                 {
