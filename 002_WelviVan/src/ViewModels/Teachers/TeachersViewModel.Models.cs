@@ -93,8 +93,8 @@ namespace WelviVan.ViewModels.Teachers
 
                                     foreach (var c in item2.CourseInfo)
                                     {
-                                        // At most two entries are added per course.
-                                        if (count == 2)
+                                        // At most one entry is added per course.
+                                        if (count == 1)
                                             break;
 
                                         count++;
