@@ -48,8 +48,8 @@ namespace WelviVan.Views
 
             // Reloading is driven by the "LoadStudentAssignments" message sent from App, not by
             // this view's construction, so the calendar stays empty until that message arrives.
-            // The subscription is never removed here.
-            MessagingCenter.Subscribe<App>(Application.Current, "LoadStudentAssignments", (sender) =>
+            // The subscription is never removed here; the view is held weakly as its subscriber.
+            MessagingCenter.Subscribe<App>(this, "LoadStudentAssignments", (sender) =>
             {
                LoadStudentAssignments();
              });
@@ -373,6 +373,7 @@ namespace WelviVan.Views
             // error is shown to the user and the method then continues with an empty list.
             waitingOverlay.ShowLoading();
 
+            StuAssignmentData = null;
             try
             {
                 StuAssignmentData = await Academic_Common.GetStudentAssigments(sStuRef, sBldg);
@@ -433,14 +434,16 @@ namespace WelviVan.Views
                 }
 
                 calendar.AppointmentsSource = Events; 
-                // Selecting today's date with the time part removed makes the calendar raise
-                // SelectionChanged, which fills the list for today after each load.
+                // Selecting today's date with the time part removed and refreshing the list
+                // fills the list for today after each load.
                 calendar.SelectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+                UpdateSelectedEvents(calendar.SelectedDate);
             }
             else
             {
                 calendar.AppointmentsSource = Events;
                 calendar.SelectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+                UpdateSelectedEvents(calendar.SelectedDate);
             }
         }
          private async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -449,9 +452,15 @@ namespace WelviVan.Views
             // raises this event with a null SelectedItem, so item can be null.
             waitingOverlay.ShowLoading();
             Academic_Common.IAssignmentEvents item = e.SelectedItem as Academic_Common.IAssignmentEvents;
+            if (item == null)
+            {
+                waitingOverlay.HideLoading();
+                return;
+            }
             await PopupNavigation.Instance.PushAsync(new ShowAcademicEventDetail(item.ImageType, item.AssignmentDate, item.Title, item.Detail,item.CourseInfo, 
                 item.AssignmentName, item.AssignmentPoints, item.ScoreDisplay, item.ScoreNote, item.TeacherName, item.TeacherEmail));
             waitingOverlay.HideLoading();
+            EventListView.SelectedItem = null;
         }
 
     }
