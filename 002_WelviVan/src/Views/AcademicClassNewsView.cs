@@ -34,7 +34,7 @@ namespace WelviVan.Views
             ClassNewsListView.ItemTemplate.SetBinding(TextCell.TextProperty, "PublishDate");
             ClassNewsListView.ItemSelected += OnItemSelected;
 
-            MessagingCenter.Subscribe<App>(Application.Current as App, "LoadStudentClassNews", (App sender) =>
+            MessagingCenter.Subscribe<App>(this, "LoadStudentClassNews", (App sender) =>
             {
                 LoadStudentClassNews();
             });
@@ -105,12 +105,18 @@ namespace WelviVan.Views
         {
             waitingOverlay.ShowLoading();
             var LevelData = e.SelectedItem as ClassNewsEvents;
+            if (LevelData == null)
+            {
+                waitingOverlay.HideLoading();
+                return;
+            }
             if (LevelData.PublishDate > Settings.LastReadClassNewsDateToken)
             {
                 Settings.LastReadClassNewsDateToken = DateTime.Now.AddHours(-6);
             }
             await PopupNavigation.Instance.PushAsync(new ShowClassNewsEventDetail(LevelData.ImageType, LevelData.PublishDate, LevelData.CourseInfo, LevelData.TeacherName, LevelData.TeacherEmail, LevelData.ClassNews), true);
             waitingOverlay.HideLoading();
+            ClassNewsListView.SelectedItem = null;
         }
 
         private async void LoadStudentClassNews()
@@ -122,6 +128,7 @@ namespace WelviVan.Views
 
             waitingOverlay.ShowLoading();
 
+            ClassNewsData = null;
             try
             {
                 foreach (var stu in App.SelectedStudents)
