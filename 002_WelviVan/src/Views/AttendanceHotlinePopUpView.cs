@@ -457,22 +457,22 @@ namespace WelviVan.Views
 
             // The date and time are joined into a single text such as "yyyy-MM-dd 9:5:0", with
             // hours, minutes and seconds not zero-padded, and then parsed back by
-            // Convert.ToDateTime using the current culture. Line 423 re-formats the result so that
+            // Convert.ToDateTime using the invariant culture. The ToString calls below re-format it so that
             // the server always gets two-digit minutes and seconds, for example 9:05:00.
-            DateTime execStartDateTime = Convert.ToDateTime(startDatePicker.Date.ToString("yyyy-MM-dd") + " " +
+            DateTime execStartDateTime = Convert.ToDateTime(startDatePicker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " +
                                                             startTimePicker.Time.Hours.ToString() + ":" +
                                                             startTimePicker.Time.Minutes.ToString() + ":" +
-                                                            startTimePicker.Time.Seconds.ToString());
+                                                            startTimePicker.Time.Seconds.ToString(), CultureInfo.InvariantCulture);
 
-            DateTime execEndDateTime = Convert.ToDateTime(endDatePicker.Date.ToString("yyyy-MM-dd") + " " +
+            DateTime execEndDateTime = Convert.ToDateTime(endDatePicker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " +
                                                           endTimePicker.Time.Hours.ToString() + ":" +
                                                           endTimePicker.Time.Minutes.ToString() + ":" +
-                                                          endTimePicker.Time.Seconds.ToString());
+                                                          endTimePicker.Time.Seconds.ToString(), CultureInfo.InvariantCulture);
             // "H" gives a 24-hour clock with no leading zero, so a start at 09:05:00 is sent as
             // "9:05:00" and an all-day end as "23:59:59". The same format is used for both ends,
             // so the server can compare them as one layout.
-            string StartDateTime = execStartDateTime.ToString("yyyy-MM-dd H:mm:ss");
-            string EndDateTime = execEndDateTime.ToString("yyyy-MM-dd H:mm:ss");
+            string StartDateTime = execStartDateTime.ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture);
+            string EndDateTime = execEndDateTime.ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture);
             // bool.ToString sends "True" or "False".
             string AllDay = allDaySwitch.IsToggled.ToString();
             string Reason = txt_Message.Text;
