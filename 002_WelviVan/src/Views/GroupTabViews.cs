@@ -68,7 +68,6 @@ namespace WelviVan.Views
                 Orientation = StackOrientation.Vertical,
                 Children = {
                     boxView,
-                    boxView,
                     PageTabStack,
                 }
             };
