@@ -78,7 +78,7 @@ namespace WelviVan.Views
                 BackgroundColor = Styles.ZENRETIX_Gray,
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 Orientation = StackOrientation.Vertical,
-                Children = { boxView0, TabGrid, boxView0, PageTabStack }
+                Children = { boxView0, TabGrid, new BoxView { HeightRequest = 2, BackgroundColor = Styles.ZENRETIX_Black, HorizontalOptions = LayoutOptions.FillAndExpand }, PageTabStack }
             };
 
             // UI Components
@@ -87,11 +87,10 @@ namespace WelviVan.Views
 
             SwitchPage("Academic Cal");
 
-            // On large screens a second 55-unit row is added below the 50-unit tab row, growing
-            // the strip height.
+            // On large screens the tab row is resized to fit the larger tabs.
             if (App.ScreenWidth > SizeHelper.LargeScreen && App.ScreenHeight > SizeHelper.LargeScreen)
             {
-                TabGrid.RowDefinitions.Add(new RowDefinition { Height = 55 });
+                TabGrid.RowDefinitions[0].Height = GridLength.Auto;
             }
             Content = CombindView;
         }
