@@ -45,7 +45,7 @@ namespace WelviVan.Tests
 
                 screen = app.Do("tap Field trip");
                 Assert.Contains("Field trip details", screen);
-                Assert.Contains("[opened] view geo:0,0?q=Zoo, 1 Park Road", app.Do("tap Zoo, 1 Park Road"));
+                Assert.Contains("[opened] view geo:0,0?q=Zoo%2c+1+Park+Road", app.Do("tap Zoo, 1 Park Road"));
                 Assert.Contains("Allow CALL_PHONE?", app.Do("tap 555-0150"));
                 Assert.Contains("[opened] call tel:555-0150", app.Do("answer Allow"));
 

@@ -43,7 +43,7 @@ namespace WelviVan.Views.MainApp.Dashboard
                 // An empty or null location opens nothing.
                 if (!string.IsNullOrEmpty(address))
                 {
-                    string urlEncodeAddress = System.Web.HttpUtility.HtmlEncode(address);
+                    string urlEncodeAddress = System.Web.HttpUtility.UrlEncode(address);
                     App.PhoneFeatureService.OpenMap(urlEncodeAddress);
                 }
             }
