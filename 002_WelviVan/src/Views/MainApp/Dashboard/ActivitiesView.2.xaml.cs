@@ -357,11 +357,13 @@ namespace WelviVan.Views.MainApp.Dashboard
         /// </summary>
         private void ChangedDayToAnotherMonthDay(DateTime newCalendarAppointment)
         {
-            // Only the month numbers are compared, and the calendar moves at most one month. For
+            // Year and month are compared together, and the calendar moves at most one month. For
             // example, going from March to April steps forward once.
-            if (newCalendarAppointment.Date.Month > this.vm.PreviousSelectedCalendarAppointment.Date.Month)
+            int newMonthIndex = newCalendarAppointment.Date.Year * 12 + newCalendarAppointment.Date.Month;
+            int previousMonthIndex = this.vm.PreviousSelectedCalendarAppointment.Date.Year * 12 + this.vm.PreviousSelectedCalendarAppointment.Date.Month;
+            if (newMonthIndex > previousMonthIndex)
                 this.Calendar.NavigationBehavior.NavigateForward(1);
-            else if (newCalendarAppointment.Date.Month < this.vm.PreviousSelectedCalendarAppointment.Date.Month)
+            else if (newMonthIndex < previousMonthIndex)
                 this.Calendar.NavigationBehavior.NavigateBack(1);
 
             // The date is selected after navigation, so it lands on the page now shown.
