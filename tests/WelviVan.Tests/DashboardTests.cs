@@ -138,7 +138,7 @@ namespace WelviVan.Tests
                 app.LogIn();
                 Choose(app, "Ida");
                 app.Do("tap Zoo trip");
-                Assert.Contains("[opened] view geo:0,0?q=City Zoo, 5 Park Ave", app.Do("tap City Zoo, 5 Park Ave"));
+                Assert.Contains("[opened] view geo:0,0?q=City+Zoo%2c+5+Park+Ave", app.Do("tap City Zoo, 5 Park Ave"));
                 app.Do("tap 555-0199");
                 Assert.Contains("[opened] call tel:555-0199", app.Do("answer Allow"));
             }

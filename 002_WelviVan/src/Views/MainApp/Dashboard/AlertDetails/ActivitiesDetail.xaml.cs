@@ -43,7 +43,7 @@ namespace WelviVan.Views.MainApp.Dashboard.AlertDetails
                 // A null or empty location opens nothing and shows no alert.
                 if (!string.IsNullOrEmpty(location))
                 {
-                    var encodedAddress = System.Web.HttpUtility.HtmlEncode(location);
+                    var encodedAddress = System.Web.HttpUtility.UrlEncode(location);
 
                     App.PhoneFeatureService.OpenMap(encodedAddress);
                 }
