@@ -111,7 +111,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
             ProgressGradesListView.Footer = new Label();
             // Any sender of "LoadProgressGrades" on the application object makes this view reload
             // the course list for the current student and term.
-            MessagingCenter.Subscribe<App>(Application.Current, "LoadProgressGrades", sender =>
+            MessagingCenter.Subscribe<App>(this, "LoadProgressGrades", sender =>
             {
                 LoadProgressGrades();
             });
@@ -144,6 +144,14 @@ namespace WelviVan.Views.MainApp.MainStudentPages.Academics
                     Children = { GPALayout, TermPicker, scrollView }
                 };
             this.Content = stack;
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            MessagingCenter.Unsubscribe<App>(this, "LoadProgressGrades");
+            if (Parent != null)
+                MessagingCenter.Subscribe<App>(this, "LoadProgressGrades", sender => LoadProgressGrades());
         }
 
         private async void LoadTerms()
