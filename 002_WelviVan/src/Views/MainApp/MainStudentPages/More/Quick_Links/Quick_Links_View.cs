@@ -133,7 +133,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Quick_Links
                     var stack = BuildQuickLinkStack(MyBuildingData.CustomLinkDescription1);
                     stack.GestureRecognizers.Add(new TapGestureRecognizer
                     {
-                        Command = new Command(() => OpenBrowser(new Uri(MyBuildingData.CustomLinkURL1)))
+                        Command = new Command(() => { if (Uri.TryCreate(MyBuildingData.CustomLinkURL1, UriKind.Absolute, out var uri)) OpenBrowser(uri); })
                     });
 
                     Links_stack.Children.Add(stack);
@@ -148,7 +148,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Quick_Links
                     var stack = BuildQuickLinkStack(MyBuildingData.CustomLinkDescription2);
                     stack.GestureRecognizers.Add(new TapGestureRecognizer
                     {
-                        Command = new Command(() => OpenBrowser(new Uri(MyBuildingData.CustomLinkURL2)))
+                        Command = new Command(() => { if (Uri.TryCreate(MyBuildingData.CustomLinkURL2, UriKind.Absolute, out var uri)) OpenBrowser(uri); })
                     });
 
                     Links_stack.Children.Add(stack);
@@ -161,7 +161,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Quick_Links
                     var stack = BuildQuickLinkStack(MyBuildingData.CustomLinkDescription3);
                     stack.GestureRecognizers.Add(new TapGestureRecognizer
                     {
-                        Command = new Command(() => OpenBrowser(new Uri(MyBuildingData.CustomLinkURL3)))
+                        Command = new Command(() => { if (Uri.TryCreate(MyBuildingData.CustomLinkURL3, UriKind.Absolute, out var uri)) OpenBrowser(uri); })
                     });
 
                     Links_stack.Children.Add(stack);
@@ -174,7 +174,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Quick_Links
                     var stack = BuildQuickLinkStack(MyBuildingData.CustomLinkDescription4);
                     stack.GestureRecognizers.Add(new TapGestureRecognizer
                     {
-                        Command = new Command(() => OpenBrowser(new Uri(MyBuildingData.CustomLinkURL4)))
+                        Command = new Command(() => { if (Uri.TryCreate(MyBuildingData.CustomLinkURL4, UriKind.Absolute, out var uri)) OpenBrowser(uri); })
                     });
 
                     Links_stack.Children.Add(stack);
