@@ -93,9 +93,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
             if (App.ScreenWidth > SizeHelper.LargeScreen &&
                 App.ScreenHeight > SizeHelper.LargeScreen)
             {
-                // This adds a second row rather than resizing the first, and the tabs stay in row
-                // 0 at height 50.
-                tabsGrid.RowDefinitions.Add(new RowDefinition { Height = 55 });
+                // This resizes row 0 to fit the larger tabs.
+                tabsGrid.RowDefinitions[0].Height = GridLength.Auto;
             }
 
             this.Content = stackLayout;
