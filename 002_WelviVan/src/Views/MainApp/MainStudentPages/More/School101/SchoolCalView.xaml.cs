@@ -37,10 +37,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
         public SchoolCalView(BuildingDataCommon data,Page parentPage) : this()
         {
             MyBuildingData = data;
+            BindingContext = new SchoolCalenderViewModel();
             InitializeView();
             // Set after InitializeView, which reads CurrentViewModel, so it needs a
-            // SchoolCalenderViewModel as BindingContext before this point. Otherwise
-            // CurrentViewModel is null and this throws.
+            // SchoolCalenderViewModel as BindingContext before this point.
             CurrentViewModel.SchoolName = data.SchoolName;
             // The task is not awaited, so the constructor returns before the calendar loads, and
             // any exception after the first await is lost.
@@ -104,10 +104,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
             };
             NoRecordStack.Children.Add(NoRecordLabel);       
 
-            // Every view that runs InitializeView subscribes with the same App source and message
+            // Every view that runs InitializeView subscribes itself to this message, held weakly,
             // and never unsubscribes. Each "LoadSchoolCal" message therefore reaches every such
             // view still alive.
-            MessagingCenter.Subscribe<App>(Application.Current as App, "LoadSchoolCal", async (App sender) =>
+            MessagingCenter.Subscribe<App>(this, "LoadSchoolCal", async (App sender) =>
             {
                 await LoadSchoolCal();
             });
@@ -127,6 +127,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
 
                 newStack.Children.Add(stackLayout, 0, 0);
                 newStack.Children.Add(SchoolCalPDF, 0, 1);
+                newStack.Children.Add(NoRecordStack, 0, 1);
 
                 this.Content = newStack;
             }
@@ -223,7 +224,16 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
                     // the bytes arrive.
                     SchoolCalPDF.IsVisible = true;
                     NoRecordStack.IsVisible = false;
-                    await LoaderSchoolCalPDF(urlString);
+                    try
+                    {
+                        await LoaderSchoolCalPDF(urlString);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex);
+                        SchoolCalPDF.IsVisible = false;
+                        NoRecordStack.IsVisible = true;
+                    }
                 }
             }
             else
@@ -235,8 +245,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
 
         public async System.Threading.Tasks.Task LoaderSchoolCalPDF(string urlString)
         {
-            // Failures here propagate to the caller and are not caught, so the notice is not
-            // shown.
+            // Failures here propagate to the caller.
             byte[] bytes = await REST.GetFileAsync(urlString);
             SchoolCalPDF.Source = new ByteArrayDocumentSource(bytes, true);
         }
