@@ -31,6 +31,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
         /// delay inside the 500 ms window reaches a search.
         /// </summary>
         CancellationTokenSource throttleCts = new CancellationTokenSource();
+        string pendingFilter;
 
         public SchoolTeachersSeachView()
         {
@@ -77,22 +78,34 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
 
             // The detail popup sends "LoadTeachers" when it closes, which reloads the full list
             // with an empty expression and drops any current filter.
-            MessagingCenter.Subscribe<App>((App)Application.Current, "LoadTeachers", async (sender) =>
-            {
-                await FilterString("");
-            });
+            MessagingCenter.Subscribe<App>(this, "LoadTeachers", OnLoadTeachers);
 
             stackLayout.Children.Add(searchBar);
             stackLayout.Children.Add(TeachersListView);
             Content = stackLayout;
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            MessagingCenter.Unsubscribe<App>(this, "LoadTeachers");
+            if (Parent != null)
+            {
+                MessagingCenter.Subscribe<App>(this, "LoadTeachers", OnLoadTeachers);
+            }
+        }
+
         async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            waitingOverlay.ShowLoading();
             var teacher = e.SelectedItem as Teachers;
+            if (teacher == null)
+            {
+                return;
+            }
+            waitingOverlay.ShowLoading();
             await PopupNavigation.Instance.PushAsync(new ShowTeachersDetail(teacher.TeacherPhoto, teacher.TeacherName, teacher.TeacherEmail));
             waitingOverlay.HideLoading();
+            TeachersListView.SelectedItem = null;
         }
 
 
@@ -142,11 +155,12 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
         /// </summary>
         private async Task FilterString(string str)
         {
-            // A call that arrives while another is running returns at once and does not queue, so
-            // its text is never searched.
+            // A call that arrives while another is running stores its text and returns; the latest
+            // stored text is searched when the running call ends.
             if (IsBusy)
             {
                 // allow only one search at a time
+                pendingFilter = str;
                 return;
             }
 
@@ -178,6 +192,13 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
             {
                 TeacherData = new Teachers[0];
                 TeachersListView.ItemsSource = TeacherData;
+            }
+
+            if (pendingFilter != null)
+            {
+                var next = pendingFilter;
+                pendingFilter = null;
+                await FilterString(next);
             }
         }
 
