@@ -36,6 +36,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
             : this()
         {
             MyBuildingData = data;
+            BindingContext = new SchoolBellScheduleViewModel();
             // IntializeView runs before SchoolName is set, so the header binding and the PDF
             // viewer already exist when loading starts.
             IntializeView();
@@ -112,7 +113,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
 
             // Any "LoadSchoolBellSchedule" message sent from the App reloads the schedule, so the
             // file can be refreshed without rebuilding the view.
-            MessagingCenter.Subscribe<App>((App)Application.Current, "LoadSchoolBellSchedule", async (sender) =>
+            MessagingCenter.Subscribe<App>(this, "LoadSchoolBellSchedule", async (sender) =>
             {
                 await LoadSchoolBellSchedule();
             });
@@ -146,50 +147,50 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
 
             try
             {
+                if (MyBuildingData != null)
+                {
+                    var myUrl = "";
+                    // Only a positive BellFileID builds a URL. Zero or a negative id leaves myUrl
+                    // empty, which shows the "not available" message. A non-numeric id makes
+                    // Convert.ToInt32 throw a FormatException.
+                    if(Convert.ToInt32(MyBuildingData.BellFileID) > 0)
+                    {
+                        myUrl = "https://" + Helpers.Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.BellFileID;
+                    }
 
+                    if (string.IsNullOrEmpty(myUrl))
+                    {
+                        // The PDF viewer and the no-record message are always toggled as a pair, so
+                        // exactly one of them is visible.
+                        SchoolBellPDF.IsVisible = false;
+                        NoRecordStack.IsVisible = true;
+                    }
+                    else
+                    {
+                        // Visibility is switched before the download, so the viewer is shown while its
+                        // bytes are still being fetched.
+                        SchoolBellPDF.IsVisible = true;
+                        NoRecordStack.IsVisible = false;
+
+                        await LoaderSchoolBellPDF(myUrl);
+                    }
+
+                }
+                else
+                {
+                    SchoolBellPDF.IsVisible = false;
+                    NoRecordStack.IsVisible = true;
+                }
+            }
+            catch (Exception)
+            {
+                SchoolBellPDF.IsVisible = false;
+                NoRecordStack.IsVisible = true;
             }
             finally
             {
                 IsBusy = false;
                 waitingOverlay.HideLoading();
-            }
-
-
-
-
-            if (MyBuildingData != null)
-            {
-                var myUrl = "";
-                // Only a positive BellFileID builds a URL. Zero or a negative id leaves myUrl
-                // empty, which shows the "not available" message. A non-numeric id makes
-                // Convert.ToInt32 throw a FormatException.
-                if(Convert.ToInt32(MyBuildingData.BellFileID) > 0)
-                {
-                    myUrl = "https://" + Helpers.Settings.SiteUrlToken.ToString() + "/ZENRETIX/mobileFiles/" + MyBuildingData.BellFileID;
-                }
-
-                if (string.IsNullOrEmpty(myUrl))
-                {
-                    // The PDF viewer and the no-record message are always toggled as a pair, so
-                    // exactly one of them is visible.
-                    SchoolBellPDF.IsVisible = false;
-                    NoRecordStack.IsVisible = true;
-                }
-                else
-                {
-                    // Visibility is switched before the download, so the viewer is shown while its
-                    // bytes are still being fetched.
-                    SchoolBellPDF.IsVisible = true;
-                    NoRecordStack.IsVisible = false;
-
-                    await LoaderSchoolBellPDF(myUrl);
-                }
-
-            }
-            else
-            {
-                SchoolBellPDF.IsVisible = false;
-                NoRecordStack.IsVisible = true;
             }
 
 
