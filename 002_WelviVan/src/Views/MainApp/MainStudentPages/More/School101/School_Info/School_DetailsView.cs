@@ -45,7 +45,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
             BackgroundColor = Styles.ZENRETIX_White;
 
             //update list
-            MessagingCenter.Subscribe<App>((App)Application.Current, "LoadBuildingData", async (sender) =>
+            MessagingCenter.Subscribe<App>(this, "LoadBuildingData", async (sender) =>
             {
                 await LoadBuildingData();
             });
@@ -289,8 +289,9 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                     PhoneLayout.IsVisible = true;
                     PhoneLabel.Text = MyBuildingData.Phone;
 
-                    // A new recognizer is added on every load that has a phone number. The handler
+                    // The recognizer is replaced on every load that has a phone number. The handler
                     // reads the label's current text when tapped, not the number captured here.
+                    PhoneLabel.GestureRecognizers.Clear();
                     PhoneLabel.GestureRecognizers.Add(new TapGestureRecognizer
                     {
                         Command = new Command(() => OnPhoneClicked(PhoneLabel)),
@@ -313,13 +314,14 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                     FaxLayout.IsVisible = false;
                 }
 
-                if (AddressLabel.Text.Length > 0)
+                AddressLayout.GestureRecognizers.Clear();
+                if (!string.IsNullOrEmpty(AddressLabel.Text))
                 {
                     // The map query joins the street line and the city, state and zip line, e.g.
                     // "12 Main St Springfield IL 62701".
                     string locationString = AddressLabel.Text + " " + CSZLabel.Text;
 
-                    // As with the phone, a recognizer is added on every load that has an address.
+                    // As with the phone, the recognizer is replaced on every load that has an address.
                     AddressLayout.GestureRecognizers.Add(new TapGestureRecognizer
                     {
                         Command = new Command(() => OpenLocation(locationString)),
