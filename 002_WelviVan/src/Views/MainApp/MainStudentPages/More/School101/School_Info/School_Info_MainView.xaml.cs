@@ -77,7 +77,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                 {
                 HorzLine,
                 PageTabGrid,
-                HorzLine,
+                new BoxView { HeightRequest = 2, BackgroundColor = Styles.ZENRETIX_Black, HorizontalOptions = LayoutOptions.FillAndExpand },
                 PageTabStack,
                 }
             };
@@ -89,9 +89,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
             /** Ipad Pro Change **/
             if (App.ScreenWidth > SizeHelper.LargeScreen && App.ScreenHeight > SizeHelper.LargeScreen)
             {
-                // Adds a second 55-unit row on large screens. All four tabs sit in row 0, so the
-                // new row only adds height below them.
-                PageTabGrid.RowDefinitions.Add(new RowDefinition { Height = 55 });
+                // Resizes row 0 to fit the larger tabs on large screens.
+                PageTabGrid.RowDefinitions[0].Height = GridLength.Auto;
             }
 
             Content = BindingLayout;
