@@ -60,6 +60,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
         {
             MyBuildingData = data;
 
+            BindingContext = new SchoolMapViewModel();
+
             InitializeView();
 
             CurrentViewModel.SchoolName = data.SchoolName;
@@ -81,6 +83,9 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
 
             waitingOverlay = new WaitingOverlay();
             studentDataCommon = new StudentDataCommon();
+
+            SchoolMapWebView = new Image();
+            ImageSourcedoc = SchoolMapWebView;
 
             var SchoolNameLabel = new Label
             {
@@ -142,9 +147,9 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
 
             
 
-            // Every instance adds its own handler for this message, keyed to the App instance as
-            // sender.
-            MessagingCenter.Subscribe<App>((App)Xamarin.Forms.Application.Current, "LoadSchoolMap", async (sender) =>
+            // Every instance adds its own handler for this message, with itself as the
+            // subscriber.
+            MessagingCenter.Subscribe<App>(this, "LoadSchoolMap", async (sender) =>
             {
                 await LoadSchoolMap();
             });
@@ -196,6 +201,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                         Children =
                         {
                         SchoolNameHeader,
+                        SchoolMapPDF,
                         SchoolMapWVStackLayout,
                         NoRecordStack,
                         }
@@ -319,6 +325,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                         ImageSource imageSource = ImageSource.FromStream(() => stream);
 
                         ImageSourcedoc.Source = imageSource;
+                        SchoolMapPDF.IsVisible = false;
                     }
                 }
 
