@@ -85,7 +85,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
 
             // Loading happens only when the "LoadSchoolStuHandbook" message is sent, not on
             // construction, so the view stays empty until something publishes it.
-            MessagingCenter.Subscribe<App>(Application.Current, "LoadSchoolStuHandbook", async sender =>
+            MessagingCenter.Subscribe<App>(this, "LoadSchoolStuHandbook", async sender =>
             {
                 await LoadSchoolStuHandbook();
             });
@@ -158,7 +158,16 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101.School_Info
                     // until Source is set.
                     SchoolStuHandbookPDF.IsVisible = true;
                     NoRecordStack.IsVisible = false;
-                    await LoaderSchoolStudentHandbookPDF(pdfHandbookUrlString);
+                    try
+                    {
+                        await LoaderSchoolStudentHandbookPDF(pdfHandbookUrlString);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex);
+                        SchoolStuHandbookPDF.IsVisible = false;
+                        NoRecordStack.IsVisible = true;
+                    }
                 }
             }
             else
