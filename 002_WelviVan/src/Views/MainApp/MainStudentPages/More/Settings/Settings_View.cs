@@ -413,7 +413,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
             // MyBasicSettingsData is still null and both text-message rows stay hidden. On later
             // messages it uses the data from the previous load. The awaits run one after another,
             // so each method clears IsBusy before the next one checks it.
-            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current as App, "LoadBasicAlertSettings", async (sender) =>
+            MessagingCenter.Subscribe<App>(this, "LoadBasicAlertSettings", async (sender) =>
             {
                 await MessageCenterSettings();
                 await LoadBasicAlertSettings();
@@ -646,7 +646,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
         /// <summary>
         /// Appends one row per course plus a new Save button to StackGradeAlert. Existing children
-        /// are not removed first.
+        /// are removed first.
         /// </summary>
         public async Task LoadGradeAlertSettings()
         {
@@ -673,6 +673,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
             if (MyGradeAlertSettings != null)
             {
+                StackGradeAlert.Children.Clear();
+                StackGradeAlert.IsVisible = true;
                 for (int i = 0; i < MyGradeAlertSettings.Length; i++)
                 {
                     // The index is captured by the row's TextChanged handler, which writes into
