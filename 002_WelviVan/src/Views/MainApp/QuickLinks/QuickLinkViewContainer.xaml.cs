@@ -156,10 +156,13 @@ namespace WelviVan.Views.MainApp.QuickLinks
 
             TabViewItem tabViewItem = TabViewItems.ElementAt(this._currentSelection);
 
-            // The old tab is removed and the chosen one appended. When both were already present,
-            // this moves the chosen tab to the end.
-            tabbedView.Items.Remove((TabViewItem)removeItem);
-            tabbedView.Items.Add(tabViewItem);
+            // When the chosen tab is not in the view yet, the old tab is removed and the chosen one
+            // appended. A tab already present is only selected.
+            if (!tabbedView.Items.Contains(tabViewItem))
+            {
+                tabbedView.Items.Remove((TabViewItem)removeItem);
+                tabbedView.Items.Add(tabViewItem);
+            }
 
 
             // Clearing first means the next assignment is always a change from null, even when the
