@@ -129,8 +129,8 @@ namespace WelviVan.Views.MainApp.SchoolBellSchedule
         }
 
         /// <summary>
-        /// Removes the currently selected tab and adds the chosen one. With two buildings this
-        /// reorders the visible tabs instead of only changing selection.
+        /// Removes the currently selected tab and adds the chosen one, unless the chosen tab is
+        /// already shown, in which case it is only selected.
         /// </summary>
         void UpdateSelection(int x)
         {
@@ -138,8 +138,11 @@ namespace WelviVan.Views.MainApp.SchoolBellSchedule
             _currentSelection = x;
             // x must be a valid building index; ElementAt throws for anything outside the list.
             var selected = this.TabViewItems.ElementAt(_currentSelection);
-            this.tabbedView.Items.Remove((TabViewItem)previousSelection);
-            this.tabbedView.Items.Add(selected);
+            if (!this.tabbedView.Items.Contains(selected))
+            {
+                this.tabbedView.Items.Remove((TabViewItem)previousSelection);
+                this.tabbedView.Items.Add(selected);
+            }
             // Clearing first forces a selection change even when the same item is chosen again.
             this.tabbedView.SelectedItem = null;
             this.tabbedView.SelectedItem = selected;
