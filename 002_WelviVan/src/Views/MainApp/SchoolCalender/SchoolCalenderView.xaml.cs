@@ -129,10 +129,13 @@ namespace WelviVan.Views.MainApp.SchoolCalender
             var ti = TabViewItems.ElementAt(_currentSelection);
 
             // The selected tab is taken out and the chosen one added, so with more than two
-            // schools exactly one tab stays visible. If the chosen tab is the one removed, it is
-            // added back at the end.
-            tabbedView.Items.Remove((TabViewItem)currentitem);
-            tabbedView.Items.Add(ti);
+            // schools exactly one tab stays visible. If the chosen tab is already shown, the
+            // tabs are left as they are.
+            if (!tabbedView.Items.Contains(ti))
+            {
+                tabbedView.Items.Remove((TabViewItem)currentitem);
+                tabbedView.Items.Add(ti);
+            }
 
             // Clearing the selection first makes the next assignment a real change, even when ti
             // was already selected.
