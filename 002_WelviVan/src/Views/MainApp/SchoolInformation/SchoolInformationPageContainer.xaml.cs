@@ -103,9 +103,8 @@ namespace WelviVan.Views.MainApp.SchoolInformation
                     tabbedView.Items.Add(TabViewItems[0]);
                 }
 
-                // UpdateSelection removes the selected tab before adding the chosen one. With two
-                // buildings, if the selected tab is not the chosen one, the tab view can end up
-                // holding one tab.
+                // UpdateSelection swaps the chosen tab in for the selected one only when it is not
+                // already shown, so with two buildings both tabs stay in the tab view.
                 UpdateSelection(App.SelectedBuilding);
 
                 tabbedView.BindingContext = BindingContext;
@@ -118,8 +117,8 @@ namespace WelviVan.Views.MainApp.SchoolInformation
         }
 
         /// <summary>
-        /// Shows exactly one building tab at a time: removes whatever tab is currently selected and
-        /// adds the tab for building x. x indexes TabViewItems, which follows the order of
+        /// Selects the tab for building x. When that tab is not already shown, it replaces whatever
+        /// tab is currently selected. x indexes TabViewItems, which follows the order of
         /// App.BuildingData, so it must lie in 0..Count-1 or ElementAt throws.
         /// </summary>
         private void UpdateSelection(int x)
@@ -129,8 +128,11 @@ namespace WelviVan.Views.MainApp.SchoolInformation
 
             var newTabView = TabViewItems.ElementAt(_currentSelection);
             
-            tabbedView.Items.Remove(oldTabView);
-            tabbedView.Items.Add(newTabView);
+            if (!tabbedView.Items.Contains(newTabView))
+            {
+                tabbedView.Items.Remove(oldTabView);
+                tabbedView.Items.Add(newTabView);
+            }
             
             // Clearing SelectedItem first makes the next assignment a real change even when the
             // same item is set again, so the tab view re-selects and re-renders it.
