@@ -119,10 +119,13 @@ namespace WelviVan.Views.MainApp.SchoolMap
             // buildings loaded.
             var selected = TabViewItems.ElementAt(_currentSelection);
             // Swaps the shown tab rather than adding, so with more than two buildings the view
-            // holds one tab at a time. With exactly two, the chosen item is removed and re-added
-            // at the end, which can change the tab order.
-            tabbedView.Items.Remove((TabViewItem)t);
-            tabbedView.Items.Add(selected);
+            // holds one tab at a time. With exactly two, both tabs are already shown, so the
+            // chosen item is only selected.
+            if (!tabbedView.Items.Contains(selected))
+            {
+                tabbedView.Items.Remove((TabViewItem)t);
+                tabbedView.Items.Add(selected);
+            }
             // Clearing the selection first makes the following assignment register as a change
             // even when the same item is chosen again.
             tabbedView.SelectedItem = null;
