@@ -53,7 +53,7 @@ namespace WelviVan.Tests
         [Fact]
         public void MoreChoosesAnotherSchool()
         {
-            using (var app = new AppSession())
+            using (var app = new AppSession(Rows))
             {
                 app.LogIn();
                 Open(app, "School Information");
@@ -62,6 +62,11 @@ namespace WelviVan.Tests
                 var screen = app.Do("tap close");
                 Assert.Contains("3 Shore Road", screen);
                 Assert.DoesNotContain("2 Shore Road", screen);
+                // Both schools keep their tab, and the other pages open on the chosen one.
+                Assert.Contains("2 Shore Road", app.Do("tap LAKE ELEMENTARY"));
+                app.Do("tap LAKE MIDDLE");
+                Assert.DoesNotContain("Eve Stone", Open(app, "Teachers"));
+                Assert.Contains("Eve Stone", app.Do("tap LAKE ELEMENTARY"));
             }
         }
 

@@ -122,7 +122,7 @@ namespace WelviVan.Views.MainApp.Teachers
 
             tabbedView.BindingContext = BindingContext;
 
-            tabbedView.SelectedItem = tabbedView.Items.First();
+            tabbedView.SelectedItem = TabViewItems.ElementAt(_currentSelection);
 
             // Find returns the view model whose instance is the selected tab's BindingContext.
             // This marks that school as selected in the shared collection.
@@ -140,8 +140,9 @@ namespace WelviVan.Views.MainApp.Teachers
         }
 
         /// <summary>
-        /// The tab selected before the call is removed, and the chosen school's tab is appended in
-        /// its place. The tab count therefore stays the same, and the new tab becomes the last one.
+        /// If the chosen school's tab is not shown, the tab selected before the call is removed and
+        /// the chosen tab is appended in its place. The tab count therefore stays the same, and the
+        /// new tab becomes the last one. A tab that is already shown is only selected.
         /// </summary>
         private void UpdateSelection(int x)
         {
@@ -151,8 +152,11 @@ namespace WelviVan.Views.MainApp.Teachers
 
             var newSelection = TabViewItems.ElementAt(_currentSelection);
 
-            tabbedView.Items.Remove((TabViewItem)pervious);
-            tabbedView.Items.Add(newSelection);
+            if (!tabbedView.Items.Contains(newSelection))
+            {
+                tabbedView.Items.Remove((TabViewItem)pervious);
+                tabbedView.Items.Add(newSelection);
+            }
             // Clearing the selection first makes the assignment below register as a change, even
             // when the same tab is chosen again.
             tabbedView.SelectedItem = null;
