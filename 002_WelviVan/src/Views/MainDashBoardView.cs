@@ -207,6 +207,7 @@ namespace WelviVan.Views
                  eventData.Location), true);
 
             waitingOverlay.HideLoading();
+            EventListView.SelectedItem = null;
         }
 
         /// <summary>
