@@ -167,10 +167,10 @@ namespace WelviVan.ViewModels.Dashboard
                         }
                     }
                     // Any index that is not -1 updates the date the calendar shows to the Saturday
-                    // of that week.
+                    // of the week now selected.
                     if (BindingCalendarsDataList != null && value != -1 && BindingCalendarsDataList.Count > 0)
                     {
-                        NewCalendarSelectedDate = BindingCalendarsDataList[value].Saturday.SetDate;
+                        NewCalendarSelectedDate = BindingCalendarsDataList[_SelectedIndex].Saturday.SetDate;
                     }
                 }
                 catch (Exception e)
