@@ -163,8 +163,8 @@ namespace SchoolService
                     int days = (end.Date - start.Date).Days + 1;
                     Table("Attendance").Add(new JsonObject
                     {
-                        ["StuRefNum"] = Text(student["StuRefNum"]), ["Date"] = start.ToString(DateFormats[0]), ["EndDate"] = end.ToString(DateFormats[0]),
-                        ["Attendance"] = Arg(form, "Reason"), ["IsPending"] = true, ["SubmitDateTime"] = DateTime.Now.ToString(DateFormats[0]),
+                        ["StuRefNum"] = Text(student["StuRefNum"]), ["Date"] = start.ToString(DateFormats[0], Invariant), ["EndDate"] = end.ToString(DateFormats[0], Invariant),
+                        ["Attendance"] = Arg(form, "Reason"), ["IsPending"] = true, ["SubmitDateTime"] = DateTime.Now.ToString(DateFormats[0], Invariant),
                         ["Duration"] = allDay ? days + (days == 1 ? " Day" : " Days") : (end - start).TotalHours.ToString("0.#", Invariant) + " Hours"
                     });
                     return Reply("OK");

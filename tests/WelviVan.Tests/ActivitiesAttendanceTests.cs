@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 namespace WelviVan.Tests
@@ -82,27 +83,36 @@ namespace WelviVan.Tests
         [Fact]
         public void AReportedAbsenceIsConfirmedAndShowsInTheHistory()
         {
-            using (var app = new AppSession())
+            // A culture whose time separator is not a colon: the times are still sent as the service reads them.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fi-FI");
+            try
             {
-                app.LogIn();
-                app.Do("tap attendance");
-                Choose(app, "Ida");
-                app.Do("tap plushyellocircle");
-                app.Do("tap Select Student");
-                app.Do("pick StudentPicker Ida Lake");
-                app.Do("toggle Full Day Absence");
-                app.Do("tap Start Date");
-                app.Do("pick DatePicker " + Day(1));
-                app.Do("tap End Date");
-                app.Do("pick DatePicker " + Day(2));
-                app.Do("type Reason For Absence Flu");
-                Assert.Contains("Your absence has been successfully submitted.", app.Do("tap Submit"));
+                using (var app = new AppSession())
+                {
+                    app.LogIn();
+                    app.Do("tap attendance");
+                    Choose(app, "Ida");
+                    app.Do("tap plushyellocircle");
+                    app.Do("tap Select Student");
+                    app.Do("pick StudentPicker Ida Lake");
+                    app.Do("toggle Full Day Absence");
+                    app.Do("tap Start Date");
+                    app.Do("pick DatePicker " + Day(1));
+                    app.Do("tap End Date");
+                    app.Do("pick DatePicker " + Day(2));
+                    app.Do("type Reason For Absence Flu");
+                    Assert.Contains("Your absence has been successfully submitted.", app.Do("tap Submit"));
 
-                var screen = app.Do("answer OK");
-                Assert.Contains("Ida's Absences", screen);
-                Assert.Contains("Flu", screen);
-                Assert.Contains("2 Days", screen);
-                Assert.Contains("Pending", screen);
+                    var screen = app.Do("answer OK");
+                    Assert.Contains("Ida's Absences", screen);
+                    Assert.Contains("Flu", screen);
+                    Assert.Contains("2 Days", screen);
+                    Assert.Contains("Pending", screen);
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
@@ -164,8 +165,8 @@ namespace WelviVan.ViewModels.Attendance
             values.Add(new KeyValuePair<string, string>("StuRefNum", student.StuRefNum.ToString()));
             values.Add(new KeyValuePair<string, string>("bldgNum", student.DbBuildingNumber.ToString()));
             values.Add(new KeyValuePair<string, string>("FamRefNum", App.pFamRefNum));
-            values.Add(new KeyValuePair<string, string>("StartDateTime", StartDate.Value.ToString("yyyy-MM-dd H:mm:ss")));
-            values.Add(new KeyValuePair<string, string>("EndDateTime", (FullDayAbsence ? EndDate.Value.Date.AddDays(1).AddSeconds(-1) : EndDate.Value).ToString("yyyy-MM-dd H:mm:ss")));
+            values.Add(new KeyValuePair<string, string>("StartDateTime", StartDate.Value.ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture)));
+            values.Add(new KeyValuePair<string, string>("EndDateTime", (FullDayAbsence ? EndDate.Value.Date.AddDays(1).AddSeconds(-1) : EndDate.Value).ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture)));
             values.Add(new KeyValuePair<string, string>("AllDay", FullDayAbsence.ToString()));
             values.Add(new KeyValuePair<string, string>("Reason", Reason));
 
