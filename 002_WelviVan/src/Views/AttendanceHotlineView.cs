@@ -400,18 +400,18 @@ namespace WelviVan.Views
 
             string FamRefNum = App.pFamRefNum.ToString();
 
-            // Builds a text like "2024-05-03 9:5:7" and parses it back with the current culture,
+            // Builds a text like "2024-05-03 9:5:7" and parses it back with the invariant culture,
             // so the picked date and time become one DateTime. Hours, minutes and seconds are not
             // zero-padded; the date part is fixed as year-month-day whatever the culture's short
             // pattern is.
-            System.DateTime dtStart = Convert.ToDateTime(startDatePicker.Date.ToString("yyyy-MM-dd") + " " + startTimePicker.Time.Hours.ToString() + ":" + startTimePicker.Time.Minutes.ToString() + ":" + startTimePicker.Time.Seconds.ToString());
-            System.DateTime dtEnd = Convert.ToDateTime(endDatePicker.Date.ToString("yyyy-MM-dd") + " " + endTimePicker.Time.Hours.ToString() + ":" + endTimePicker.Time.Minutes.ToString() + ":" + endTimePicker.Time.Seconds.ToString());
+            System.DateTime dtStart = Convert.ToDateTime(startDatePicker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + startTimePicker.Time.Hours.ToString() + ":" + startTimePicker.Time.Minutes.ToString() + ":" + startTimePicker.Time.Seconds.ToString(), CultureInfo.InvariantCulture);
+            System.DateTime dtEnd = Convert.ToDateTime(endDatePicker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + endTimePicker.Time.Hours.ToString() + ":" + endTimePicker.Time.Minutes.ToString() + ":" + endTimePicker.Time.Seconds.ToString(), CultureInfo.InvariantCulture);
 
 
             // Sent to the server as 24-hour time with an unpadded hour, e.g. 9:05:07 on 3 May 2024
             // becomes "2024-05-03 9:05:07". Changing this format changes what the server receives.
-            string StartDateTime = dtStart.ToString("yyyy-MM-dd H:mm:ss");
-            string EndDateTime = dtEnd.ToString("yyyy-MM-dd H:mm:ss");
+            string StartDateTime = dtStart.ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture);
+            string EndDateTime = dtEnd.ToString("yyyy-MM-dd H:mm:ss", CultureInfo.InvariantCulture);
 
             // Sends "True" or "False", the .NET bool spelling, not lowercase.
             string AllDay = allDaySwitch.IsToggled.ToString();
