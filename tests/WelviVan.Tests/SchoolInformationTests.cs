@@ -43,7 +43,7 @@ namespace WelviVan.Tests
                 Assert.Contains("2 Shore Road", screen);
                 Assert.Contains("Lake, MN 55002", screen);
 
-                Assert.Contains("[opened] view geo:0,0?q=2 Shore Road", app.Do("tap 2 Shore Road"));
+                Assert.Contains("[opened] view geo:0,0?q=2+Shore+Road", app.Do("tap 2 Shore Road"));
                 app.Do("tap 555-0120");
                 Assert.Contains("[opened] call tel:555-0120", app.Do("answer Allow"));
                 Assert.Contains("[opened] view http://www.example.com/lake", app.Do("tap www.example.com/lake"));

@@ -231,9 +231,9 @@ namespace WelviVan.ViewModels.SchoolInformation
             {
                 return _launchMapCommand ?? (_launchMapCommand = new Command<string>((x) =>
                 {
-                    // The address is HTML-encoded before it is handed to the map service; for
-                    // example "A & B" becomes "A &amp; B".
-                    string address = HttpUtility.HtmlEncode(x);
+                    // The address is URL-encoded before it is handed to the map service; for
+                    // example "A & B" becomes "A+%26+B".
+                    string address = HttpUtility.UrlEncode(x);
                     App.PhoneFeatureService.OpenMap(address);
 
                 }));
