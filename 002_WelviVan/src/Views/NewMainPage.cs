@@ -109,11 +109,11 @@ namespace WelviVan.Views
 				SwitchPage("Dashboard");
 			}
 			#endregion
-			// On screens larger than SizeHelper.LargeScreen in both directions, a second 55-unit
-			// row is added after the 50-unit first row.
+			// On screens larger than SizeHelper.LargeScreen in both directions, the first row
+			// is resized to fit the larger tabs.
 			if(App.ScreenWidth > SizeHelper.LargeScreen && App.ScreenHeight > SizeHelper.LargeScreen)
 			{
-				tabGrid.RowDefinitions.Add(new RowDefinition { Height = 55 });
+				tabGrid.RowDefinitions[0].Height = GridLength.Auto;
 			}
 			this.Content = MainStack;
 		}
