@@ -281,7 +281,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
 
             #region Functions (Subscribe To Observer)
             // Subscribe for Notification
-            MessagingCenter.Subscribe<App>(Application.Current, "LoadLunchData",
+            MessagingCenter.Subscribe<App>(this, "LoadLunchData",
                 async (sender) => {
                     // The two loads run one after the other, not together, because they share
                     // IsBusy: if started at the same time, whichever came second would see IsBusy
@@ -343,10 +343,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
                         FullUrl = MyBuildingData.LunchMenu;
                         // Enable Button Opening
                         this.lbl_ViewLunchMenu.GestureRecognizers.Clear();
-                        // The command captures FullUrl from this load. new Uri throws if the
-                        // stored value is not an absolute URI.
+                        // The command captures FullUrl from this load. A stored value that is not
+                        // an absolute URI opens nothing.
                         this.lbl_ViewLunchMenu.GestureRecognizers.Add(new TapGestureRecognizer {
-                            Command = new Command(() => { OpenBrowser(new Uri(FullUrl)); })
+                            Command = new Command(() => { if (Uri.TryCreate(FullUrl, UriKind.Absolute, out var uri)) OpenBrowser(uri); })
                         });
 
                         schoolLunchMenuWebView.IsVisible = false;
