@@ -40,10 +40,9 @@ namespace WelviVan.Views
                 FontFamily = Styles.ZENRETIXFontFmaily(true),
             };
 
-            // The handler is registered on Application.Current and no unsubscribe appears here, so
-            // each constructed instance keeps reacting to "LoadStudentActivityEvents" for the life
-            // of the app.
-            MessagingCenter.Subscribe<App>(Application.Current, "LoadStudentActivityEvents", (App sender) =>
+            // Each constructed instance subscribes itself, held weakly, and no unsubscribe appears
+            // here, so it reacts to "LoadStudentActivityEvents" for as long as it is alive.
+            MessagingCenter.Subscribe<App>(this, "LoadStudentActivityEvents", (App sender) =>
             {
                 LoadStudentActivityEvents();
             });
@@ -351,14 +350,15 @@ namespace WelviVan.Views
                 string pStrBldNo = pBuildingNo.ToString();
 
                 waitingOverlay.ShowLoading();
+                StuActivityData = null;
                 try
                 {
                     StuActivityData = await EventsCommon.GetStudentActivityEvents(pStuRefNum, pStrBldNo);
                 }
                 catch (Exception ex)
                 {
-                    // An error is shown but StuActivityData keeps whatever it held before; if that
-                    // was null, the else branch below resets it.
+                    // An error is shown; StuActivityData stays null, so the else branch below
+                    // resets it.
                     await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
                 }
                 finally
@@ -383,10 +383,10 @@ namespace WelviVan.Views
                     // Appointments must be set before selecting today so that the selection
                     // handler filters the new data.
                     calendar.AppointmentsSource = StuActivityData;
-                    // Setting SelectedDate raises SelectionChanged, which fills the list for
-                    // today. Midnight is used so the one-off match window in UpdateSelectedEvents
-                    // covers the whole of today.
+                    // Today is selected and the list refreshed for it. Midnight is used so the
+                    // one-off match window in UpdateSelectedEvents covers the whole of today.
                     calendar.SelectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+                    UpdateSelectedEvents(calendar.SelectedDate);
                 }
                 else
                 {
@@ -396,6 +396,7 @@ namespace WelviVan.Views
                     StuActivityData = new ActivitiesModel[0];
                     calendar.AppointmentsSource = StuActivityData;
                     calendar.SelectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+                    UpdateSelectedEvents(calendar.SelectedDate);
                 }
             }
             catch (Exception)
@@ -416,10 +417,9 @@ namespace WelviVan.Views
                 return;
             }
 
-            // The list selection is not cleared, so tapping the same row again raises no event
-            // until another row or day is chosen.
             await PopupNavigation.Instance.PushAsync(new ShowActivityEventDetail(activityData.ImageType, activityData.StartDate, activityData.Title, activityData.Detail, activityData.Location), true);
             waitingOverlay.HideLoading();
+            EventListView.SelectedItem = null;
         }
     }
 
