@@ -41,9 +41,9 @@ namespace WelviVan.Views
             TeacherListView.ItemTemplate.SetBinding(TextCell.TextProperty, "TeacherName");
 
             TeacherListView.ItemSelected += OnItemSelected;
-            // Every instance subscribes and none unsubscribes, so each constructed view keeps
-            // reloading on this message.
-            MessagingCenter.Subscribe<App>((App)Application.Current, "LoadStudentsTeachers", (sender) =>
+            // Every instance subscribes itself, held weakly, and none unsubscribes, so each view
+            // still alive reloads on this message.
+            MessagingCenter.Subscribe<App>(this, "LoadStudentsTeachers", (sender) =>
             {
 
                 LoadStudentsTeachers();
@@ -116,11 +116,10 @@ namespace WelviVan.Views
                 waitingOverlay.HideLoading();
                 return;
             }
-            // Selection is not cleared afterwards, so tapping the same teacher again raises no
-            // event.
             await PopupNavigation.Instance.PushAsync(new ShowTeacherDetail(item.TeacherPhoto, item.CourseInfo, item.TeacherName, item.TeacherEmail));
 
             waitingOverlay.HideLoading();
+            TeacherListView.SelectedItem = null;
         }
         /// <summary>
         /// Loads teachers for the student at App.pStuIndex. A failed call shows the message in an
@@ -132,6 +131,7 @@ namespace WelviVan.Views
             var pDefaultStudentRefNum = App.pStudentsOfParent[App.pStuIndex].StuRefNum.ToString();
             var pDefaultDBBuildingNumber = App.pStudentsOfParent[App.pStuIndex].DbBuildingNumber.ToString();
             waitingOverlay.ShowLoading();
+            TeacherData = null;
             try
             {
 
@@ -147,8 +147,6 @@ namespace WelviVan.Views
             }
            
 
-            // A failure keeps TeacherData from any earlier successful load, so that list is shown
-            // again.
             if (TeacherData != null)
             {
                 if (TeacherData.Length > 0)
