@@ -470,8 +470,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Lunch {
             }
 
             if (TheLunchData != null) {
-                // Only the first row is read. "0" or "False" means a family account; any other
-                // value that Convert.ToBoolean accepts means the student's own account.
+                // Only the first row is read. "False" means a family account; "True" means the
+                // student's own account.
                 if (!Convert.ToBoolean(TheLunchData[0].IsStudentAccount)) {
                     // Student Has Family Account
                     StudentLunchStack.IsVisible = false;
