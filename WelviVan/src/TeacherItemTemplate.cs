@@ -84,16 +84,16 @@ public class TeacherItemTemplate : ViewCell
             {
                 // Reads CourseInfo through dynamic, so the bound item only needs a property of
                 // that name, checked at run time. A null value is treated as empty text.
-                string vm = ((dynamic)BindingContext).CourseInfo ?? string.Empty;
+                string courseInfo = ((dynamic)BindingContext).CourseInfo ?? string.Empty;
                 // Finds the second line break. Example: "A\nB\nC" gives 3, so the text becomes
                 // "A\nB..." and only two lines show. With fewer than two breaks the result is -1
                 // and the text is kept whole.
-                int idx2 = vm.IndexOf("\n", vm.IndexOf("\n") + 1);
-                if (idx2 > 0)
+                int secondBreak = courseInfo.IndexOf("\n", courseInfo.IndexOf("\n") + 1);
+                if (secondBreak > 0)
                 {
-                    vm = vm.Substring(0, idx2) + "...";
+                    courseInfo = courseInfo.Substring(0, secondBreak) + "...";
                 }
-                lbl_CourseInfo.Text = vm;
+                lbl_CourseInfo.Text = courseInfo;
             }
         };
 

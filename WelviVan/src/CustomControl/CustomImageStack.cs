@@ -42,7 +42,7 @@ namespace WelviVan.CustomControl
                 if (newValue != null)
 
                 {
-                    List<StuRefNumModel> ssss = newValue as List<StuRefNumModel>;
+                    List<StuRefNumModel> stuRefNums = newValue as List<StuRefNumModel>;
                     
                     var myStack = bindable as StackLayout;
                     int i = 0;
@@ -53,10 +53,10 @@ namespace WelviVan.CustomControl
                         myStack.Children.Clear();
                     }
 
-                    if (ssss.Count > 0)
+                    if (stuRefNums.Count > 0)
                     {
 
-                        foreach (var item in ssss)
+                        foreach (var item in stuRefNums)
                         {
                             if(item.StuRefNum != null)
                             { 

@@ -220,27 +220,27 @@ namespace WelviVan.Views
                 // rule matches when its StartDate falls in the half-open range [date, date + 1
                 // day). For example, with date = Mar 05 00:00, a start of Mar 05 23:59 matches and
                 // Mar 06 00:00 does not.
-                foreach (IAssignmentEvents ice in Events)     {
+                foreach (IAssignmentEvents assignmentEvent in Events)     {
 
                     DateTime date = value.Value;
 
-                    IRecurrenceRule rule = ice.RecurrenceRule;
+                    IRecurrenceRule rule = assignmentEvent.RecurrenceRule;
 
                     if (rule == null)
                     {
-                        if (ice.StartDate.CompareTo(date) >= 0 &&
-                            ice.StartDate.CompareTo(date.AddDays(1)) < 0)
+                        if (assignmentEvent.StartDate.CompareTo(date) >= 0 &&
+                            assignmentEvent.StartDate.CompareTo(date.AddDays(1)) < 0)
                         {
-                            events.Add(ice);
+                            events.Add(assignmentEvent);
                         }
                     }
 
                     // A recurring event matches when its pattern gives at least one occurrence
                     // inside the same one-day window. The two checks exclude each other through
                     // the null test, so an event is added at most once.
-                    if (rule != null && rule.Pattern.GetOccurrences(ice.StartDate, date, date.AddDays(1)).Any())
+                    if (rule != null && rule.Pattern.GetOccurrences(assignmentEvent.StartDate, date, date.AddDays(1)).Any())
                     {
-                        events.Add(ice);
+                        events.Add(assignmentEvent);
                     }
                 }
             }
@@ -397,18 +397,18 @@ namespace WelviVan.Views
             // assignments from an earlier student or an earlier load.
             if (StuAssignmentData != null)
             {
-                foreach (AssignemntModel caidt in StuAssignmentData)
+                foreach (AssignemntModel assignment in StuAssignmentData)
                 {
                     string sScore;
                     // A non-empty ScoreDisplay means the assignment has been scored. sScore is
                     // built here but is not used by the event that follows.
-                    if (caidt.ScoreDisplay.Length > 0)
+                    if (assignment.ScoreDisplay.Length > 0)
                     {
-                        sScore = "Score: " + caidt.ScoreDisplay + "/" + caidt.AssignmentPoints;
+                        sScore = "Score: " + assignment.ScoreDisplay + "/" + assignment.AssignmentPoints;
                     }
                     else
                     {
-                        sScore = "Pos Points: " + caidt.AssignmentPoints;
+                        sScore = "Pos Points: " + assignment.AssignmentPoints;
                     }
 
                   
@@ -416,20 +416,20 @@ namespace WelviVan.Views
                      // single calendar day and gets a dot on that day only.
                      Events.Add(new Academic_Common.IAssignmentEvents
                         {
-                            Title = caidt.CourseInfo,
-                            Detail = "Assignment: " + caidt.AssignmentName + "\nPos Points: " + caidt.AssignmentPoints + "\nDue Date: " + caidt.AssignmentDate.ToString("MM/dd/yyyy"),
-                            StartDate = caidt.AssignmentDate,
-                            EndDate = caidt.AssignmentDate,
+                            Title = assignment.CourseInfo,
+                            Detail = "Assignment: " + assignment.AssignmentName + "\nPos Points: " + assignment.AssignmentPoints + "\nDue Date: " + assignment.AssignmentDate.ToString("MM/dd/yyyy"),
+                            StartDate = assignment.AssignmentDate,
+                            EndDate = assignment.AssignmentDate,
                             Color = Color.Tomato,
                             ImageType = "LogsIcon.png",
-                            CourseInfo = caidt.CourseInfo,
-                            AssignmentName = caidt.AssignmentName,
-                            AssignmentPoints = caidt.AssignmentPoints,
-                            AssignmentDate = caidt.AssignmentDate.ToString("MM/dd/yyyy"),
-                            ScoreDisplay = caidt.ScoreDisplay,
-                            ScoreNote  = caidt.ScoreNote,
-                            TeacherName = caidt.TeacherName,
-                            TeacherEmail = caidt.TeacherEmail
+                            CourseInfo = assignment.CourseInfo,
+                            AssignmentName = assignment.AssignmentName,
+                            AssignmentPoints = assignment.AssignmentPoints,
+                            AssignmentDate = assignment.AssignmentDate.ToString("MM/dd/yyyy"),
+                            ScoreDisplay = assignment.ScoreDisplay,
+                            ScoreNote  = assignment.ScoreNote,
+                            TeacherName = assignment.TeacherName,
+                            TeacherEmail = assignment.TeacherEmail
                         }) ;
                 }
 

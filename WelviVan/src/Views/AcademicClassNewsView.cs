@@ -104,17 +104,17 @@ namespace WelviVan.Views
         private async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             waitingOverlay.ShowLoading();
-            var LevelData = e.SelectedItem as ClassNewsEvents;
-            if (LevelData == null)
+            var classNews = e.SelectedItem as ClassNewsEvents;
+            if (classNews == null)
             {
                 waitingOverlay.HideLoading();
                 return;
             }
-            if (LevelData.PublishDate > Settings.LastReadClassNewsDateToken)
+            if (classNews.PublishDate > Settings.LastReadClassNewsDateToken)
             {
                 Settings.LastReadClassNewsDateToken = DateTime.Now.AddHours(-6);
             }
-            await PopupNavigation.Instance.PushAsync(new ShowClassNewsEventDetail(LevelData.ImageType, LevelData.PublishDate, LevelData.CourseInfo, LevelData.TeacherName, LevelData.TeacherEmail, LevelData.ClassNews), true);
+            await PopupNavigation.Instance.PushAsync(new ShowClassNewsEventDetail(classNews.ImageType, classNews.PublishDate, classNews.CourseInfo, classNews.TeacherName, classNews.TeacherEmail, classNews.ClassNews), true);
             waitingOverlay.HideLoading();
             ClassNewsListView.SelectedItem = null;
         }

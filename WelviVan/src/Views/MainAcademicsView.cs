@@ -201,7 +201,7 @@ namespace WelviVan.Views
         /// </summary>
         public StackLayout AcidemicTabs(string TabText, string TabIcon)
         {
-            StackLayout Tabby = new StackLayout
+            StackLayout tab = new StackLayout
             {
                 Spacing = 0,
                 Padding = new Thickness(1, 10, 1, 10),
@@ -215,8 +215,8 @@ namespace WelviVan.Views
                 Source = TabIcon,
                 HeightRequest = 25,
             };
-            Tabby.Children.Add(ClassImage);
-            Tabby.Children.Add(new Label
+            tab.Children.Add(ClassImage);
+            tab.Children.Add(new Label
             {
                 Text = TabText,
                 TextColor = Styles.ZENRETIX_White,
@@ -224,8 +224,8 @@ namespace WelviVan.Views
                 FontSize = SizeHelper.sizeFont(NamedSize.Micro)
             });
 
-            var TabbyTap = new TapGestureRecognizer();
-            TabbyTap.Tapped += (sender, e) =>
+            var tabTap = new TapGestureRecognizer();
+            tabTap.Tapped += (sender, e) =>
             {
                 // SwitchPage runs synchronously on the UI thread, so the overlay is shown and
                 // hidden within the same handler call.
@@ -234,14 +234,14 @@ namespace WelviVan.Views
                 waitingOverlay.HideLoading();
             };
 
-            Tabby.GestureRecognizers.Add(TabbyTap);
+            tab.GestureRecognizers.Add(tabTap);
 
             if (App.ScreenWidth > SizeHelper.LargeScreen && App.ScreenHeight > SizeHelper.LargeScreen)
             {
                 // Doubles the icon height from 25 to 50 on large screens.
                 ClassImage.HeightRequest = 50;
             }
-            return Tabby;
+            return tab;
         }
     }
 }

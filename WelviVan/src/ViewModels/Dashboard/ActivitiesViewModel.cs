@@ -363,8 +363,8 @@ namespace WelviVan.ViewModels.Dashboard
             // is taken from that week's Saturday, so Oredr values can be matched with it. Example:
             // a Saturday one day after the epoch gives 1.
             DateTime startDate = DateTime.Parse("1-1-1");
-            TimeSpan ffff = time - startDate;
-            return (int)ffff.TotalDays;
+            TimeSpan elapsed = time - startDate;
+            return (int)elapsed.TotalDays;
         }
         public async Task BindNextWeek(DateTime Date)
         {

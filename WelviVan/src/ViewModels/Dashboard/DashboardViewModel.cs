@@ -172,7 +172,7 @@ namespace WelviVan.ViewModels.Dashboard
                 // Newest student events come first; for example events starting on the 5th and the
                 // 2nd are listed 5th then 2nd.
                 var orderDashBoardList = DashboardeventSource.OrderByDescending(x => x.StartDate).ToList();
-                var mockvms = new List<EventModel>();
+                var dashboardEvents = new List<EventModel>();
                 if (DashBoardList.Any())
                 {
                     foreach (var item in DashBoardList)
@@ -220,14 +220,14 @@ namespace WelviVan.ViewModels.Dashboard
                         vm.TeacherName = item.TeacherName;
                         vm.TeacherEmail = item.TeacherEmail;
                         vm.CourseName = item.CourseName;
-                        mockvms.Add(vm);
+                        dashboardEvents.Add(vm);
                     }
                 }
                 foreach (var vm in orderDashBoardList)
                 {
-                    mockvms.Add(vm);
+                    dashboardEvents.Add(vm);
                 }
-                EventSource = mockvms.ToObservableCollection();
+                EventSource = dashboardEvents.ToObservableCollection();
                 // HasData is true only when at least one event, school-wide or student, was built.
                 HasData = EventSource is { } && EventSource.Any();
             }

@@ -1017,21 +1017,21 @@ namespace WelviVan.ViewModels.Lunch
                     credcardValues.Add("card_exp_year", expYear);
                     credcardValues.Add("card_owner_name", holderName);
 
-                    RESTModel restretToken = DependencyService.Resolve<RESTModel>();
+                    RESTModel rest = DependencyService.Resolve<RESTModel>();
 
-                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
+                    Token token = await rest.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
                     // The service reports a failure through errors, and only the first entry is
                     // shown. The flag is cleared so SubmitPayment shows no success.
-                    if (RegetTokennew.errors != null)
+                    if (token.errors != null)
                     {
-                        var code = RegetTokennew.errors[0].code;
-                        var errorMessage = RegetTokennew.errors[0].message; ;
+                        var code = token.errors[0].code;
+                        var errorMessage = token.errors[0].message; ;
                         CreateAndChargeTokenmessage = false;
                         UserDialogs.Instance.Alert("Sorry, there has been a payment error:", errorMessage, "OK");
                     }
                     else
                     {
-                        returnValue = await ChargeToken(RegetTokennew.id);
+                        returnValue = await ChargeToken(token.id);
                         CreateAndChargeTokenmessage = returnValue;
                     }
 
@@ -1047,19 +1047,19 @@ namespace WelviVan.ViewModels.Lunch
                     values.Add("bank_account_holder_last_name", last_name);
                     values.Add("bank_account_type", accountType2);
 
-                    RESTModel restretToken = DependencyService.Resolve<RESTModel>();
+                    RESTModel rest = DependencyService.Resolve<RESTModel>();
 
-                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
-                    if (RegetTokennew.errors != null)
+                    Token token = await rest.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
+                    if (token.errors != null)
                     {
-                        var code = RegetTokennew.errors[0].code;
-                        var errorMessage = RegetTokennew.errors[0].message;
+                        var code = token.errors[0].code;
+                        var errorMessage = token.errors[0].message;
                         CreateAndChargeTokenmessage = false;
                         UserDialogs.Instance.Alert("Sorry, there has been a payment error:", errorMessage, "OK");
                     }
                     else
                     {
-                        returnValue = await ChargeToken(RegetTokennew.id);
+                        returnValue = await ChargeToken(token.id);
                         CreateAndChargeTokenmessage = returnValue;
                     }
                 }
@@ -1190,18 +1190,18 @@ namespace WelviVan.ViewModels.Lunch
                     credcardValues.Add("card_exp_year", expYear);
                     credcardValues.Add("card_owner_name", holderName);
 
-                    RESTModel restretToken = DependencyService.Resolve<RESTModel>();
-                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
+                    RESTModel rest = DependencyService.Resolve<RESTModel>();
+                    Token token = await rest.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, credcardValues);
 
-                    if (RegetTokennew.errors != null)
+                    if (token.errors != null)
                     {
-                        var code = RegetTokennew.errors[0].code;
-                        var errorMessage = RegetTokennew.errors[0].message;
+                        var code = token.errors[0].code;
+                        var errorMessage = token.errors[0].message;
                         await UserDialogs.Instance.AlertAsync("Sorry, there has been a payment error:", errorMessage, "OK");
                     }
                     else
                     {
-                        returnValue = await UpdateCustomer(hdn_CustomerPaymentToken, RegetTokennew.id, accountType);
+                        returnValue = await UpdateCustomer(hdn_CustomerPaymentToken, token.id, accountType);
                     }
                 }
                 else // Bank account
@@ -1216,19 +1216,19 @@ namespace WelviVan.ViewModels.Lunch
                     values.Add("bank_account_holder_last_name", last_name);
                     values.Add("bank_account_type", accountType2);
 
-                    RESTModel restretToken = DependencyService.Resolve<RESTModel>();
-                    Token RegetTokennew = await restretToken.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
+                    RESTModel rest = DependencyService.Resolve<RESTModel>();
+                    Token token = await rest.SendJSON<Token>(Helpers.Settings.PaymentGatewayUrlToken, values);
 
-                    if (RegetTokennew.errors != null)
+                    if (token.errors != null)
 
                     {
-                        var code = RegetTokennew.errors[0].code;
-                        var errorMessage = RegetTokennew.errors[0].message;
+                        var code = token.errors[0].code;
+                        var errorMessage = token.errors[0].message;
                         await UserDialogs.Instance.AlertAsync("Sorry, there has been a payment error:", errorMessage, "OK");
                     }
                     else
                     {
-                        returnValue = await UpdateCustomer(hdn_CustomerPaymentToken, RegetTokennew.id, accountType);
+                        returnValue = await UpdateCustomer(hdn_CustomerPaymentToken, token.id, accountType);
                     }
 
                 }

@@ -120,8 +120,7 @@ namespace WelviVan.ViewModels.Teachers
                 IsBusy = false;
             }
 
-            var e_queue = new List<TeacherModel>();
-            return e_queue.ToArray();
+            return new TeacherModel[0];
         }
     }
 }

@@ -262,9 +262,9 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
         /// </summary>
         public int GetWeekNumber(DateTime time)
         {
-            DateTime Today = DateTime.Parse("1-1-1");
-            TimeSpan Time = time - Today;
-            return (int)Time.TotalDays;
+            DateTime startDate = DateTime.Parse("1-1-1");
+            TimeSpan elapsed = time - startDate;
+            return (int)elapsed.TotalDays;
         }
 
         /// <summary>

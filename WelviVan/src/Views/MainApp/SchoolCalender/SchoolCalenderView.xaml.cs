@@ -190,7 +190,7 @@ namespace WelviVan.Views.MainApp.SchoolCalender
 
             moreLabel.GestureRecognizers.Add(new TapGestureRecognizer
             {
-                Command = new Command(() => brc(this, EventArgs.Empty))
+                Command = new Command(() => OnTappedCallback(this, EventArgs.Empty))
             });
             // A single school needs no picker, so "More" is hidden unless there are at least two
             // buildings.
@@ -218,7 +218,7 @@ namespace WelviVan.Views.MainApp.SchoolCalender
             NavigationPage.SetTitleView(this, contentView);
         }
 
-        void brc(object s, EventArgs e)
+        void OnTappedCallback(object s, EventArgs e)
         {
             // The selection page gets UpdateSelection as its callback and the current index, so
             // the parent's choice comes back through UpdateSelection.

@@ -19,7 +19,7 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics {
             /// </summary>
             internal object LoadDataTemplate()
             {
-                global::Xamarin.Forms.ViewCell vm = new global::Xamarin.Forms.ViewCell();
+                global::Xamarin.Forms.ViewCell cell = new global::Xamarin.Forms.ViewCell();
                 global::Xamarin.Forms.StackLayout stBackground = new global::Xamarin.Forms.StackLayout();
                 global::Xamarin.Forms.Grid detailGrd = new global::Xamarin.Forms.Grid();
                 global::Xamarin.Forms.StackLayout acseInfoStk = new global::Xamarin.Forms.StackLayout();
@@ -94,8 +94,8 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics {
                 // zero bottom margin, the line sits at the bottom edge of the row.
                 line.SetValue(global::Xamarin.Forms.View.MarginProperty, new global::Xamarin.Forms.Thickness(0, 20, 0, 0));
                 stBackground.Children.Add(line);
-                vm.View = stBackground;
-                return vm;
+                cell.View = stBackground;
+                return cell;
             }
 
             /// <summary>

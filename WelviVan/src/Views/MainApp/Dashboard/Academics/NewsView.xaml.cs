@@ -43,33 +43,33 @@ namespace WelviVan.Views.MainApp.Dashboard.Academics
         {
             var newsList = sender as RadListView;
             var viewModel = newsList.BindingContext as AcademicsViewModel;
-            var vm1 = e.Item as NewsModel;
+            var newsItem = e.Item as NewsModel;
             // Closes the swipe before the offset is checked, so the row snaps back whether or not
             // it is marked read.
             newsList.EndItemSwipe(false);
             //If swipe is over 70 on right side
-            if (e.Offset >= 70 && vm1 != null)
+            if (e.Offset >= 70 && newsItem != null)
             {
-                if (!vm1.IsRead)
+                if (!newsItem.IsRead)
                 {
                     // The item is removed and re-added at the end, so a marked item moves to the
                     // bottom of the list.
-                    viewModel._newsList.Remove(vm1);
-                    vm1.IsRead = true;
-                    if (vm1.IsRead)
+                    viewModel._newsList.Remove(newsItem);
+                    newsItem.IsRead = true;
+                    if (newsItem.IsRead)
                     {
                         var news = new SaveNewsModel
                         {
-                            StuRefNum = vm1.StuRefNum,
-                            CourseInfo = vm1.CourseInfo,
-                            TeacherName = vm1.TeacherName,
-                            TeacherEmail = vm1.TeacherEmail,
-                            ClassNews = vm1.ClassNews,
-                            PublishDate = vm1.PublishDate,
-                            IsRead = vm1.IsRead
+                            StuRefNum = newsItem.StuRefNum,
+                            CourseInfo = newsItem.CourseInfo,
+                            TeacherName = newsItem.TeacherName,
+                            TeacherEmail = newsItem.TeacherEmail,
+                            ClassNews = newsItem.ClassNews,
+                            PublishDate = newsItem.PublishDate,
+                            IsRead = newsItem.IsRead
                         };
                         App.Database.SaveNews(news);
-                        viewModel._newsList.Add(vm1);
+                        viewModel._newsList.Add(newsItem);
                         // Assigning the same list back lets the NewsList setter refresh the bound
                         // view.
                         viewModel.NewsList = viewModel._newsList;
