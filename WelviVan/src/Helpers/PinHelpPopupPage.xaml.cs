@@ -59,7 +59,6 @@ namespace WelviVan.Helpers
          
             var restServiceDS = DependencyService.Get<RESTModel>();
 
-            WaitingOverlay stackA = new WaitingOverlay();
             List<KeyValuePair<string, string>> postData = new List<KeyValuePair<string, string>>()
             {
                 new KeyValuePair<string, string>("siteUrl",Settings.SiteUrlToken.ToString()),
@@ -68,15 +67,7 @@ namespace WelviVan.Helpers
             };
             // The request goes to the district directory, since the PIN screen may know no site yet,
             // without authentication, and a null reply is returned as null.
-            var ForgotPW = await restServiceDS.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", postData, Settings.DirectoryUrlToken);
-            if (ForgotPW != null)
-            {
-                return ForgotPW;
-            }
-            else
-            {
-                return null;
-            }
+            return await restServiceDS.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", postData, Settings.DirectoryUrlToken);
         }
 
         async Task<bool> ValidateDataFields()

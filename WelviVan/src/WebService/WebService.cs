@@ -85,7 +85,6 @@ namespace WelviVan.WebService
         public static bool CheckStatus(string StatusCode)
         {
             bool status = false;
-            App myApp; myApp = (App)App.Current;
             if (StatusCode.Equals("OK"))
             {
                 status = true;

@@ -226,10 +226,9 @@ namespace WelviVan.ViewModels.Dashboard
                         new KeyValuePair<string, string>("stuRefNum",stu.StuRefNum.ToString()),
                         new KeyValuePair<string,string>("bldgNum",stu.DbBuildingNumber.ToString())
                     };
-                    var respons = await WebService.WebService.GetJSON<ResponseModel<List<ActivitiesModel>>>("LoadStudentActivityEvents", para);
-                    if (respons != null)
+                    var result = await WebService.WebService.GetJSON<ResponseModel<List<ActivitiesModel>>>("LoadStudentActivityEvents", para);
+                    if (result != null)
                     {
-                        var result = respons as ResponseModel<List<ActivitiesModel>>;
                         var status = "Error";
                         // A missing statusCode is treated as the status text "Error", so the check
                         // below fails and that student's data is skipped.

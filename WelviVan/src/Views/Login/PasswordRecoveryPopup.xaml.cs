@@ -203,8 +203,7 @@ namespace WelviVan.Views.Login
         /// <returns></returns>
         public static async Task<ReturnGenericMessage> RequestPasswordReset(string txt_lastname, string txt_Email)
         {
-            RESTModel MyModel = DependencyService.Get<RESTModel>();
-            new WaitingOverlay();
+            RESTModel rest = DependencyService.Get<RESTModel>();
 
             List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
 
@@ -216,16 +215,9 @@ namespace WelviVan.Views.Login
 
             // The call is made without authentication, because the user asking for a reset is not
             // signed in.
-            var GetData = await MyModel.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", pairs);
-
-            // Gives back the server's message, or null when nothing came back. The caller treats
-            // null as a connection failure.
-            if (GetData != null)
-            {
-                return GetData;
-            }
-
-            return null;
+            // It gives back the server's message, or null when nothing came back. The caller
+            // treats null as a connection failure.
+            return await rest.GetJSON_No_Auth<ReturnGenericMessage>("FamilyPasswordReset", pairs);
         }
 
         #region Events

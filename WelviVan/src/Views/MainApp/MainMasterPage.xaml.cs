@@ -34,7 +34,7 @@ namespace WelviVan.Views.MainApp
             InitializeComponent();
 
             MasterBehavior = MasterBehavior.Popover;
-            MenuPages.Add((int)MenuId.Dashboard, (Page)Detail);
+            MenuPages.Add((int)MenuId.Dashboard, Detail);
             IsGestureEnabled = true;
 
         }

@@ -549,10 +549,9 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                     jsonValues.Add(new KeyValuePair<string, string>("stuRefNum", selItem.StuRefNum.ToString()));
                     jsonValues.Add(new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString()));
 
-                    object result = await WebService.WebService.GetJSON<ResponseModel<List<AssignemntModel>>>("LoadStudentAssignments", jsonValues);
-                    if (result != null)
+                    var response = await WebService.WebService.GetJSON<ResponseModel<List<AssignemntModel>>>("LoadStudentAssignments", jsonValues);
+                    if (response != null)
                     {
-                        var response = result as ResponseModel<List<AssignemntModel>>;
                         string status = "Error";
 
                         if (response.statusCode != null)
@@ -639,10 +638,9 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                             jsonValues.Add(new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString()));
                             jsonValues.Add(new KeyValuePair<string, string>("termCode", TermItem.TermCodeValue));
 
-                            object result = await WebService.WebService.GetJSON<ResponseModel<List<GradesModel>>>("LoadStudentProgressGrades", jsonValues);
-                            if (result != null)
+                            var response = await WebService.WebService.GetJSON<ResponseModel<List<GradesModel>>>("LoadStudentProgressGrades", jsonValues);
+                            if (response != null)
                             {
-                                var response = result as ResponseModel<List<GradesModel>>;
                                 string status = "Error";
 
                                 if (response.statusCode != null)
@@ -693,9 +691,8 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                 jsonValues.Add(new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString()));
                 jsonValues.Add(new KeyValuePair<string, string>("termCode", termCodeValue));
 
-                var result = await WebService.WebService.GetJSON<GPADataModel>("LoadStudentTermGPA", jsonValues);
+                var finalresult = await WebService.WebService.GetJSON<GPADataModel>("LoadStudentTermGPA", jsonValues);
 
-                GPADataModel finalresult = result as GPADataModel;
                 // The full GPA row is built only when a termGPA text came back. Otherwise the else
                 // branch adds a placeholder row, provided the status check passes.
                 if (finalresult != null && !string.IsNullOrEmpty(finalresult.termGPA))
@@ -776,10 +773,9 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                 List<KeyValuePair<string, string>> jsonValues = new List<KeyValuePair<string, string>>();
                 jsonValues.Add(new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString()));
 
-                object result = await WebService.WebService.GetJSON<ResponseModel<List<TermItemsModel>>>("LoadGradeTerms", jsonValues);
-                if (result != null)
+                var response = await WebService.WebService.GetJSON<ResponseModel<List<TermItemsModel>>>("LoadGradeTerms", jsonValues);
+                if (response != null)
                 {
-                    var response = result as ResponseModel<List<TermItemsModel>>;
                     string status = "Error";
 
                     if (response.statusCode != null)
@@ -834,11 +830,10 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                         new KeyValuePair<string, string>("stuRefNum", selItem.StuRefNum.ToString()),
                         new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString())
                     };
-                    object result = await WebService.WebService.GetJSON<ResponseModel<List<NewsModel>>>("GetStudentClassNews", jsonValues_v2);
+                    var response = await WebService.WebService.GetJSON<ResponseModel<List<NewsModel>>>("GetStudentClassNews", jsonValues_v2);
 
-                    if (result != null)
+                    if (response != null)
                     {
-                        var response = result as ResponseModel<List<NewsModel>>;
                         string status = "Error";
 
                         if (response.statusCode != null)
@@ -930,10 +925,9 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                         new KeyValuePair<string, string>("stuRefNum", selItem.StuRefNum.ToString()),
                         new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString())
                     };
-                    object result = await WebService.WebService.GetJSON<AcademicsTeacherModel>("GetStudentTeachers", jsonValues_v2);
-                    if (result != null)
+                    var response = await WebService.WebService.GetJSON<AcademicsTeacherModel>("GetStudentTeachers", jsonValues_v2);
+                    if (response != null)
                     {
-                        var response = result as AcademicsTeacherModel;
                         string status = "Error";
 
                         if (response.statusCode != null)

@@ -182,7 +182,7 @@ namespace WelviVan.Views.MainApp.SchoolBellSchedule
             {
                 Text = AppResources.Bell_Schedule,
                 TextColor = Color.White,
-                FontSize = (double)Helpers.Styles.ToolBarFontSize,
+                FontSize = Helpers.Styles.ToolBarFontSize,
                 FontFamily = "Roboto-Medium"
             };
 
@@ -190,7 +190,7 @@ namespace WelviVan.Views.MainApp.SchoolBellSchedule
             {
                 Text = "More",
                 TextColor = Color.White,
-                FontSize = (double)Helpers.Styles.ToolBarFontSize,
+                FontSize = Helpers.Styles.ToolBarFontSize,
                 FontFamily = "Roboto-Medium",
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
