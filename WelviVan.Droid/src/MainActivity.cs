@@ -66,7 +66,6 @@ namespace WelviVan.Droid
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
 
             // Without this my Picker, DatePicker and Entry weren't properly sized. 
-            // https://github.com/xamarin/Xamarin.Forms/issues/6464
             Xamarin.Forms.FormsMaterial.Init(this, savedInstanceState);
 
             // Init Custom Renderers

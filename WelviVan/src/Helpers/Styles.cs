@@ -84,13 +84,13 @@ namespace WelviVan.Helpers
             string returnData = Device.RuntimePlatform == Device.iOS ? "Roboto-Regular" : Device.RuntimePlatform == Device.Android ? "Fonts/Roboto-Regular.ttf#Roboto-Regular" : "/Fonts/Roboto-Regular.ttf#Roboto";
             // The 400 file differs from the default only on Android and other platforms, where it
             // points at a separate ttf.
-            if (fontWeight == 400)
+            if (fontWeight == FontType.Regular)
             {
                 returnData = Device.RuntimePlatform == Device.iOS ? "Roboto-Regular" :
                     Device.RuntimePlatform == Device.Android ? "Fonts/Roboto-regular-400.ttf#Roboto-regular-400" : "/Fonts/Roboto-regular-400.ttf#Roboto";
             }
 
-            if (fontWeight == 500)
+            if (fontWeight == FontType.Medium)
             {
                 returnData = Device.RuntimePlatform == Device.iOS ? "Roboto-Medium" : Device.RuntimePlatform == Device.Android ? "Fonts/Roboto-Medium_500.ttf#Roboto-Medium_500" : "/Fonts/Roboto-Medium_500.ttf#Roboto";
             }

@@ -83,7 +83,7 @@ namespace WelviVan.ViewModels
                 {
                     // When MainPage is not a MainMasterPage, the cast yields null and the call
                     // throws. The menu index passed here is 9 for dashboard.
-                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu(9);
+                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu((int)MenuId.Dashboard);
                 }));
             }
         }
@@ -94,7 +94,7 @@ namespace WelviVan.ViewModels
                 return _AcademicsCommand ?? (_AcademicsCommand = new Xamarin.Forms.Command(async () =>
                 {
                     // Opens the academics page with menu index 11.
-                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu(11);
+                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu((int)MenuId.Academics);
                 }));
             }
         }
@@ -105,7 +105,7 @@ namespace WelviVan.ViewModels
                 return _ActivitiesCommand ?? (_ActivitiesCommand = new Xamarin.Forms.Command(async () =>
                 {
                     // Opens the activities page with menu index 12.
-                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu(12);
+                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu((int)MenuId.Activities);
                 }));
             }
         }
@@ -116,7 +116,7 @@ namespace WelviVan.ViewModels
                 return _AttendanceCommand ?? (_AttendanceCommand = new Xamarin.Forms.Command(async () =>
                 {
                     // Opens the attendance page with menu index 10, which is out of the tab order.
-                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu(10);
+                    await (Xamarin.Forms.Application.Current.MainPage as MainMasterPage).NavigateFromMenu((int)MenuId.Attendance);
                 }));
             }
         }

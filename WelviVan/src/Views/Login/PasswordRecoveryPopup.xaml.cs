@@ -45,14 +45,14 @@ namespace WelviVan.Views.Login
             {
                 Text = title,
                 FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Large),
-                FontFamily = Styles.ZENRETIXFontFmailyRoboto(500),
+                FontFamily = Styles.ZENRETIXFontFmailyRoboto(FontType.Medium),
                 TextColor = Styles.ZENRETIX_Black,
             };
 
             var descriptionLabel = new Label()
             {
                 Text = description,
-                FontFamily = Styles.ZENRETIXFontFmailyRoboto(400),
+                FontFamily = Styles.ZENRETIXFontFmailyRoboto(FontType.Regular),
                 TextColor = Color.FromRgba(0, 0, 0, 0.54327),
                 FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Medium),
             };
@@ -86,10 +86,10 @@ namespace WelviVan.Views.Login
 
             // The button text is shown in upper case whatever the resource string holds. The
             // cancel button keeps the resource's own casing.
-            var submitButton = new Button { Text = submitText, FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Medium), TextColor = (Color)(Application.Current.Resources["LinkButtonColor"]), BackgroundColor = Color.Transparent, FontFamily = Styles.ZENRETIXFontFmailyRoboto(500), TextTransform = TextTransform.Uppercase };
+            var submitButton = new Button { Text = submitText, FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Medium), TextColor = (Color)(Application.Current.Resources["LinkButtonColor"]), BackgroundColor = Color.Transparent, FontFamily = Styles.ZENRETIXFontFmailyRoboto(FontType.Medium), TextTransform = TextTransform.Uppercase };
             submitButton.Clicked += btn_SubmitClick;
 
-            var btn_closePopup = new Button { Text = AppResources.Cancel_Title, FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Medium), TextColor = (Color)(Application.Current.Resources["LinkButtonColor"]), BackgroundColor = Color.Transparent, FontFamily = Styles.ZENRETIXFontFmailyRoboto(500) };
+            var btn_closePopup = new Button { Text = AppResources.Cancel_Title, FontSize = SizeHelper.sizeFont(Xamarin.Forms.NamedSize.Medium), TextColor = (Color)(Application.Current.Resources["LinkButtonColor"]), BackgroundColor = Color.Transparent, FontFamily = Styles.ZENRETIXFontFmailyRoboto(FontType.Medium) };
             btn_closePopup.Clicked += OnClose;
 
             var stackLayout1 = new StackLayout()
