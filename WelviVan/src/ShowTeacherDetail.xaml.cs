@@ -69,11 +69,11 @@ namespace WelviVan
             // constructor.
             if (myBase64.Length>0)
             {
-                byte[] ImageFotoBase64 = Convert.FromBase64String(myBase64);
+                byte[] photoBytes = Convert.FromBase64String(myBase64);
                 // The decoded bytes are captured once, and the factory returns a fresh
                 // MemoryStream each time the image source asks, so reloading the image never reads
                 // a stream that is already used up.
-                imgTeacher.Source = ImageSource.FromStream(() => new MemoryStream(ImageFotoBase64));
+                imgTeacher.Source = ImageSource.FromStream(() => new MemoryStream(photoBytes));
             }
             else
             {

@@ -24,10 +24,10 @@ public class TeacherItemTemplate : ViewCell
                 string teacherPhoto = ((dynamic)BindingContext).TeacherPhoto;
                 if (!string.IsNullOrEmpty(teacherPhoto))
                 {
-                    Byte[] ImageFotoBase64 = Convert.FromBase64String(teacherPhoto);
+                    Byte[] photoBytes = Convert.FromBase64String(teacherPhoto);
                     // The stream factory opens a new MemoryStream over the same bytes on each
                     // call, so the image can be read again.
-                    photo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(ImageFotoBase64));
+                    photo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(photoBytes));
                 }
                 else
                 {

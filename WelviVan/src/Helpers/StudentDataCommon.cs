@@ -259,12 +259,12 @@ namespace WelviVan.Helpers
             // must be valid Base64 or FromBase64String throws.
             if (StuPhotoData.Length > 0)
             {
-                byte[] ImageFotoBase64 = System.Convert.FromBase64String(StuPhotoData);
+                byte[] photoBytes = System.Convert.FromBase64String(StuPhotoData);
                 // The factory makes a new stream over the same bytes each time, so the source can
                 // be loaded more than once.
                 stuPhoto.Source = ImageSource.FromStream(() =>
                 {
-                    return new MemoryStream(ImageFotoBase64);
+                    return new MemoryStream(photoBytes);
                 });
             }
             // Overrides the 80 set in the initializer; large screens override it again at the end.

@@ -47,10 +47,10 @@ namespace WelviVan.Views
             {
                 // Text that is not valid Base64 throws FormatException, and the popup is then
                 // never built.
-                byte[] ImageFotoBase64 = Convert.FromBase64String(Base64Data);
+                byte[] photoBytes = Convert.FromBase64String(Base64Data);
                 // The factory opens a new MemoryStream over the same bytes each time it is called,
                 // so the image can be reloaded after an earlier stream has been consumed.
-                imgExtPhoto.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(ImageFotoBase64));
+                imgExtPhoto.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(photoBytes));
             }
 
             imgExtPhoto.HeightRequest = 400;
@@ -88,7 +88,7 @@ namespace WelviVan.Views
                 Spacing = 3,
                 Children = { gsExit, imgExtPhoto, lblExtPhotoName }
             };
-            var frSplash = new Frame
+            var photoFrame = new Frame
             {
                 Margin = 15,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -97,7 +97,7 @@ namespace WelviVan.Views
                 Content = gsCollect,
             };
 
-            this.Content = frSplash;
+            this.Content = photoFrame;
         }
 
         /// <summary>

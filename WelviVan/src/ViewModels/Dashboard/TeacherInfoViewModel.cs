@@ -130,7 +130,7 @@ namespace WelviVan.ViewModels.Dashboard
                 var teacherList = new List<TeacherInfoModel>();
                 foreach (var item in groups)
                 {
-                    var tin = new TeacherInfoModel
+                    var teacherInfo = new TeacherInfoModel
                     {
                         Class = item.Key.CourseName,
                         Sem = item.Key.Term.ToUpper(),
@@ -139,29 +139,29 @@ namespace WelviVan.ViewModels.Dashboard
                     };
                     // Example: two children in the same course, term and period give one row whose
                     // StuRefNumList holds both reference numbers.
-                    foreach (var itemv in item)
+                    foreach (var studentCourse in item)
                     {
 
 
                        // Term and period are compared upper-cased because the row stores them
                        // upper-cased; an unchanged comparison would never match.
-                       var semeterPeriodWise = teacherList.FirstOrDefault(t =>t.Class == itemv.CourseInfo.CourseName 
-                       && t.Period == itemv.CourseInfo.Period.ToUpper()
-                       && t.Sem ==  itemv.CourseInfo.Term.ToUpper());
+                       var semeterPeriodWise = teacherList.FirstOrDefault(t =>t.Class == studentCourse.CourseInfo.CourseName 
+                       && t.Period == studentCourse.CourseInfo.Period.ToUpper()
+                       && t.Sem ==  studentCourse.CourseInfo.Term.ToUpper());
 
                         if (semeterPeriodWise != null)
                         {
-                            semeterPeriodWise.StuRefNumList.Add(new StuRefNumModel( itemv.StuRefNum));
+                            semeterPeriodWise.StuRefNumList.Add(new StuRefNumModel( studentCourse.StuRefNum));
                             // Merging into an existing row keeps one row per course, term and
                             // period even when several groups share those values.
                             continue;
                         }
                         else
                         {
-                            tin.StuRefNumList.Add(new StuRefNumModel(itemv.StuRefNum));
-                            // The same tin instance is added once; after that, the next pass finds
+                            teacherInfo.StuRefNumList.Add(new StuRefNumModel(studentCourse.StuRefNum));
+                            // The same teacherInfo instance is added once; after that, the next pass finds
                             // it through the lookup above and takes the other branch.
-                            teacherList.Add(tin);
+                            teacherList.Add(teacherInfo);
                         }
                     }
                     

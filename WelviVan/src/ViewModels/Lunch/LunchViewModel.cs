@@ -60,10 +60,10 @@ namespace WelviVan.ViewModels.Lunch
 				Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
 				Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
 				ObservableCollection<Models.LunchModel> lunchModels = new ObservableCollection<Models.LunchModel>();
-				foreach (var lvs in App.pStudentsOfParent)
+				foreach (var student in App.pStudentsOfParent)
 				{
-					var studentRef = lvs.StuRefNum.ToString();
-					var builNum = lvs.DbBuildingNumber.ToString();
+					var studentRef = student.StuRefNum.ToString();
+					var builNum = student.DbBuildingNumber.ToString();
 					var ps = new List<KeyValuePair<string, string>>();
 					ps.Add(new KeyValuePair<string, string>("StuRefNum", studentRef));
 					ps.Add(new KeyValuePair<string, string>("bldgNum", builNum));
@@ -81,37 +81,37 @@ namespace WelviVan.ViewModels.Lunch
 						{
 							// Only the first row of each reply is used; an empty dt_Data array
 							// throws and is swallowed by the catch below, leaving the list empty.
-							var iv = output.dt_Data[0];
-							iv.StudentName = System.Convert.ToBoolean(iv.IsStudentAccount) ? lvs.FirstName + " Student Account" : App.familyName + " Family Account";
-							iv.StudentImage = lvs.imageSource;
-							var am = System.Convert.ToDecimal(iv.LunchBalance);
+							var lunchAccount = output.dt_Data[0];
+							lunchAccount.StudentName = System.Convert.ToBoolean(lunchAccount.IsStudentAccount) ? student.FirstName + " Student Account" : App.familyName + " Family Account";
+							lunchAccount.StudentImage = student.imageSource;
+							var balance = System.Convert.ToDecimal(lunchAccount.LunchBalance);
 							// A negative balance is shown with the sign before the currency
 							// symbol, e.g. -12.50 becomes "-" + symbol + "12.50".
-							if(am < 0)
+							if(balance < 0)
 							{
-								am *= -1;
-								iv.AccountBalance = "-" + Resources.AppResources.DollarCurrency + am.ToString();
+								balance *= -1;
+								lunchAccount.AccountBalance = "-" + Resources.AppResources.DollarCurrency + balance.ToString();
 							}
 							else
 							{
-								iv.AccountBalance = Resources.AppResources.DollarCurrency + iv.LunchBalance;
+								lunchAccount.AccountBalance = Resources.AppResources.DollarCurrency + lunchAccount.LunchBalance;
 							}
-							iv.Detail = System.Convert.ToBoolean(iv.IsStudentAccount) ? "Student Lunch Account Balance" : "Family Lunch Account Balance";
-							iv.DetailName = iv.StudentName + " - " + iv.Detail;
+							lunchAccount.Detail = System.Convert.ToBoolean(lunchAccount.IsStudentAccount) ? "Student Lunch Account Balance" : "Family Lunch Account Balance";
+							lunchAccount.DetailName = lunchAccount.StudentName + " - " + lunchAccount.Detail;
 
-							iv.StuRefNumList = new List<Models.StuRefNumModel>();
-							if (System.Convert.ToBoolean(iv.IsStudentAccount))
+							lunchAccount.StuRefNumList = new List<Models.StuRefNumModel>();
+							if (System.Convert.ToBoolean(lunchAccount.IsStudentAccount))
 							{
-								iv.StuRefNumList.Add(new Models.StuRefNumModel() { StuRefNum = iv.StuRefNum.ToString() });
+								lunchAccount.StuRefNumList.Add(new Models.StuRefNumModel() { StuRefNum = lunchAccount.StuRefNum.ToString() });
 							}
 							else
 							{
 								// A family account covers every selected student, so deposits to
 								// it carry all their reference numbers.
-								iv.StuRefNumList.AddRange(App.SelectedStudents.Select(t => new Models.StuRefNumModel() { StuRefNum = t.StuRefNum.ToString() }));
+								lunchAccount.StuRefNumList.AddRange(App.SelectedStudents.Select(t => new Models.StuRefNumModel() { StuRefNum = t.StuRefNum.ToString() }));
 							}
 
-							lunchModels.Add(iv);
+							lunchModels.Add(lunchAccount);
 						}
 					}
 				}
@@ -123,10 +123,10 @@ namespace WelviVan.ViewModels.Lunch
 					tempList.Add(parentLunch);
 
 				// Student accounts follow in the order the students were loaded.
-				foreach(var la in lunchModels.Where(x => x.IsStudentAccount.ToLower() == "true"))
+				foreach(var studentAccount in lunchModels.Where(x => x.IsStudentAccount.ToLower() == "true"))
 				{
-					if (la != null)
-						tempList.Add(la);
+					if (studentAccount != null)
+						tempList.Add(studentAccount);
 				}
 			}
 			catch (Exception) {}

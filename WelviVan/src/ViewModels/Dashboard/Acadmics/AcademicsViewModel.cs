@@ -825,12 +825,12 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                     var stuRefNum = App.pStudentsOfParent[App.pStuIndex].StuRefNum.ToString();
                     var bldgNum = App.pStudentsOfParent[App.pStuIndex].DbBuildingNumber.ToString();
 
-                    List<KeyValuePair<string, string>> jsonValues_v2 = new List<KeyValuePair<string, string>>
+                    List<KeyValuePair<string, string>> jsonValues = new List<KeyValuePair<string, string>>
                     {
                         new KeyValuePair<string, string>("stuRefNum", selItem.StuRefNum.ToString()),
                         new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString())
                     };
-                    var response = await WebService.WebService.GetJSON<ResponseModel<List<NewsModel>>>("GetStudentClassNews", jsonValues_v2);
+                    var response = await WebService.WebService.GetJSON<ResponseModel<List<NewsModel>>>("GetStudentClassNews", jsonValues);
 
                     if (response != null)
                     {
@@ -920,12 +920,12 @@ namespace WelviVan.ViewModels.Dashboard.Acadmics
                 List<TeacherData> mainTeacherList = new List<TeacherData>();
                 foreach (var selItem in App.SelectedStudents)
                 {
-                    List<KeyValuePair<string, string>> jsonValues_v2 = new List<KeyValuePair<string, string>>
+                    List<KeyValuePair<string, string>> jsonValues = new List<KeyValuePair<string, string>>
                     {
                         new KeyValuePair<string, string>("stuRefNum", selItem.StuRefNum.ToString()),
                         new KeyValuePair<string, string>("bldgNum", selItem.DbBuildingNumber.ToString())
                     };
-                    var response = await WebService.WebService.GetJSON<AcademicsTeacherModel>("GetStudentTeachers", jsonValues_v2);
+                    var response = await WebService.WebService.GetJSON<AcademicsTeacherModel>("GetStudentTeachers", jsonValues);
                     if (response != null)
                     {
                         string status = "Error";

@@ -291,10 +291,10 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
                         // or FromBase64String throws.
                         if (ImageString.Length > 0)
                         {
-                            byte[] ImageFotoBase64 = Convert.FromBase64String(ImageString);
+                            byte[] photoBytes = Convert.FromBase64String(ImageString);
                             // The bytes are decoded once, and the factory opens a new stream over
                             // them each time the image asks for one.
-                            photo.Source = ImageSource.FromStream(() => { return new MemoryStream(ImageFotoBase64); });
+                            photo.Source = ImageSource.FromStream(() => { return new MemoryStream(photoBytes); });
                         }
                         else
                         {

@@ -63,8 +63,8 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.School101
             // decode, or the constructor throws.
             if (TeacherPhoto.Length > 0)
             {
-                byte[] ImageFotoBase64 = Convert.FromBase64String(TeacherPhoto);
-                photo.Source = ImageSource.FromStream(() => { return new MemoryStream(ImageFotoBase64); });
+                byte[] photoBytes = Convert.FromBase64String(TeacherPhoto);
+                photo.Source = ImageSource.FromStream(() => { return new MemoryStream(photoBytes); });
             }
             else
             {
