@@ -122,8 +122,6 @@ namespace WelviVan.Views.MainApp.Teachers
 
             tabbedView.BindingContext = BindingContext;
 
-            tabbedView.SelectedItem = TabViewItems.ElementAt(_currentSelection);
-
             // Find returns the view model whose instance is the selected tab's BindingContext.
             // This marks that school as selected in the shared collection.
             CurrentViewModel.ViewModelCollection.Find(t => t == (tabbedView.SelectedItem as TabViewItem).BindingContext).IsSelected = true;
