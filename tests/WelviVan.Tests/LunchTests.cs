@@ -25,6 +25,14 @@ namespace WelviVan.Tests
             return app;
         }
 
+        static void Card(AppSession app)
+        {
+            app.Do("type Card Number 4111111111111111");
+            app.Do("type CSC 123");
+            app.Do("pick Exp Month March");
+            app.Do("pick Exp Year 2040");
+        }
+
         static void Enter(AppSession app, string amount)
         {
             app.Do("type First Name Ann");
@@ -53,10 +61,7 @@ namespace WelviVan.Tests
             using (var app = OpenDeposit(Accounts))
             {
                 Assert.Contains("Payment Method: {New Account}", app.Screen);
-                app.Do("type Card Number 4111111111111111");
-                app.Do("type CSC 123");
-                app.Do("pick Exp Month March");
-                app.Do("pick Exp Year 2040");
+                Card(app);
                 Enter(app, "20");
                 Assert.Contains("Total: $22.20", app.Screen);
 
@@ -118,10 +123,7 @@ namespace WelviVan.Tests
         {
             using (var app = OpenDeposit(Accounts))
             {
-                app.Do("type Card Number 4111111111111111");
-                app.Do("type CSC 123");
-                app.Do("pick Exp Month March");
-                app.Do("pick Exp Year 2040");
+                Card(app);
                 app.Do("toggle Save this account");
                 Enter(app, "20");
                 Assert.Contains("$22.20 was charged to Card ending in 1111.", app.Do("tap Submit"));
@@ -137,10 +139,7 @@ namespace WelviVan.Tests
         {
             using (var app = OpenDeposit(Accounts.Replace(@"""500""", @"""0""")))
             {
-                app.Do("type Card Number 4111111111111111");
-                app.Do("type CSC 123");
-                app.Do("pick Exp Month March");
-                app.Do("pick Exp Year 2040");
+                Card(app);
                 Enter(app, "$20");
                 Assert.Contains("Please enter a valid payment amount.", app.Do("tap Submit"));
                 app.Do("answer OK");
