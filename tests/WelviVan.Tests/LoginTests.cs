@@ -151,6 +151,8 @@ namespace WelviVan.Tests
             using (var app = new AppSession())
             {
                 app.LogIn();
+                // An earlier reply reported an error.
+                Assert.False(WelviVan.WebService.WebService.CheckStatus("Error"));
                 // The service no longer knows the key, as after its session ended.
                 Settings.AuthLoginKeyToken = "expired";
                 Assert.Single(Regex.Matches(app.Do("refresh"), "Your session has timed out."));

@@ -112,16 +112,6 @@ namespace WelviVan.WebService
             {
 
                 status = false;
-                // An error marks the app as logging out, which also stops a later LoggedOut reply
-                // from showing the session alert.
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    if (string.IsNullOrEmpty(Settings.IsLogginOutToken))
-                    {
-                        Settings.IsLogginOutToken = "True";
-                    }
-
-                });
 
             }
             else
