@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using WelviVan.Helpers;
+using WelviVan.Views.MainApp.MainStudentPages.More.Settings;
 using Xunit;
 
 namespace WelviVan.Tests
@@ -10,7 +13,7 @@ namespace WelviVan.Tests
         const string Rows = @"{
   ""DeviceAlertSettings"": [ { ""FamRefNum"": ""1"", ""DeviceToken"": """", ""Email_Alerts"": 0, ""PushNotifi_Alerts"": 1 } ],
   ""AlertSettings"": [ { ""FamRefNum"": ""1"", ""StuRefNum"": ""12"", ""Low_lunch_balance_limit"": ""4.00"", ""IsAbsentCheck"": ""True"", ""IsTardyCheck"": ""False"",
-                         ""IsMissingScoresCheck"": ""False"", ""IsSMSMissingScoresCheck"": ""False"", ""IsLateScoresCheck"": ""True"", ""IsSMSLateScoresCheck"": ""False"" } ],
+                         ""IsMissingScoresCheck"": ""False"", ""IsSMSMissingScoresCheck"": ""True"", ""IsLateScoresCheck"": ""True"", ""IsSMSLateScoresCheck"": ""True"" } ],
   ""GradeAlerts"": [ { ""StuRefNum"": ""12"", ""AutoSequenceID"": 1, ""Period"": 2, ""TermCode"": 1, ""termcodedesc"": ""Sem1"", ""CourseName"": ""Algebra"",
                        ""Teacher"": ""Ray Fox"", ""CourseNum"": 71, ""SectionID"": 1, ""AlertPercentage"": ""65"", ""TeacherPhoto"": """" } ]
 }";
@@ -111,6 +114,10 @@ namespace WelviVan.Tests
                 app.Do("type txtGradeAlertbalance 80");
                 Assert.Contains("Your settings have been successfully updated.", app.Do("tap Save"));
                 app.Do("answer OK");
+                // The text message alerts, which this screen does not show, are saved as they were loaded.
+                var form = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("StuRefNum", "12"), new KeyValuePair<string, string>("FamRefNum", "1") };
+                var stored = Task.Run(() => WebService.WebService.GetJSON<Settings_View.BasicSettings>("LoadFamilyAlertSettings", form)).Result.dt_Data[0];
+                Assert.Equal("True True", stored.IsSMSMissingScoresCheck + " " + stored.IsSMSLateScoresCheck);
 
                 app.Do("back");
                 screen = app.Do("tap Tom");

@@ -428,6 +428,8 @@ namespace WelviVan.ViewModels.StudentSetting
                         MarkTrady = Convert.ToBoolean(settingData.dt_Data[0].IsTardyCheck);
                         MarkMissingScore = Convert.ToBoolean(settingData.dt_Data[0].IsMissingScoresCheck);
                         MarkLateScore = Convert.ToBoolean(settingData.dt_Data[0].IsLateScoresCheck);
+                        MarkMissingScoresCheck = Convert.ToBoolean(settingData.dt_Data[0].IsSMSMissingScoresCheck);
+                        MarkSMSLateScoresCheck = Convert.ToBoolean(settingData.dt_Data[0].IsSMSLateScoresCheck);
                     }
                 }
             }
