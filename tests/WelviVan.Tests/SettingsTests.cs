@@ -131,6 +131,26 @@ namespace WelviVan.Tests
         }
 
         [Fact]
+        public void ChildAlertsThatFailedToLoadCannotBeSavedOverTheStoredOnes()
+        {
+            using (var app = OpenSettings())
+            {
+                // The service cannot be reached while the child's settings load.
+                Settings.SiteUrlToken = "localhost:" + AppSession.FreePort();
+                app.Do("tap Tom");
+                Settings.SiteUrlToken = app.Site;
+                app.Do("answer OK");
+                app.Do("answer OK");
+                Assert.DoesNotContain("successfully updated", app.Do("tap Save"));
+
+                app.Do("back");
+                var screen = app.Do("tap Tom");
+                Assert.Contains("txtlunchbalance: [4.00]", screen);
+                Assert.Contains(Switch("Alert when marked tardy", false), screen);
+            }
+        }
+
+        [Fact]
         public void GradePercentageIsCorrectedAsTyped()
         {
             using (var app = OpenSettings())

@@ -151,12 +151,13 @@ namespace WelviVan.ViewModels.StudentSetting
         }
 
         Command _SaveCommand;
+        bool _IsSettingsLoaded;
         /// <summary>
         /// Created on first access and reused afterwards, so bindings always see the same Command
-        /// instance.
+        /// instance. It can run once the basic settings have loaded.
         /// </summary>
         public Command SaveCommand =>
-        _SaveCommand ?? (_SaveCommand = new Command(async () => await SaveCommandExecute()));
+        _SaveCommand ?? (_SaveCommand = new Command(async () => await SaveCommandExecute(), () => _IsSettingsLoaded));
         #endregion
 
         #region Constructor
@@ -173,7 +174,7 @@ namespace WelviVan.ViewModels.StudentSetting
             // Neither load is awaited, so the constructor returns before any data arrives and both
             // requests run at the same time. The bound properties fill in later through their
             // change notifications. Each load swallows its own exceptions, so a failed load leaves
-            // the defaults on screen.
+            // the defaults on screen, and a failed basic settings load leaves Save off.
             GetSettingsData();
             GetGradeAlertData();
         }
@@ -415,6 +416,8 @@ namespace WelviVan.ViewModels.StudentSetting
                 }
                 if (WebService.WebService.CheckStatus(status))
                 {
+                    _IsSettingsLoaded = true;
+                    SaveCommand.ChangeCanExecute();
                     if (settingData.dt_Data != null)
                     {
                         // Only the first row of dt_Data is read. An empty array throws here and is

@@ -536,9 +536,14 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
             try
             {
                 this.MyBasicSettingsData = await GetSettingsData();
+                btn_SaveBasic_Alerts.IsEnabled = true;
             }
             catch (Exception ex)
             {
+                // A failed request leaves the controls as they are and Save off, so what they show
+                // cannot be saved over the stored settings.
+                btn_SaveBasic_Alerts.IsEnabled = false;
+                return;
             }
             finally
             {
