@@ -498,11 +498,11 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
             ReturnStatus SaveFamilyAlertSettingsStatus = await REST.GetJSON<ReturnStatus>("SaveFamilyAlertSettings", param);
 
-            // Defaults to "Error" so that a missing statusCode still goes through CheckStatus as a
-            // failure.
+            // Defaults to "Error" so that a missing reply or statusCode still goes through
+            // CheckStatus as a failure.
             string status = "Error";
 
-            if (SaveFamilyAlertSettingsStatus.statusCode != null)
+            if (SaveFamilyAlertSettingsStatus?.statusCode != null)
             {
                 status = SaveFamilyAlertSettingsStatus.statusCode.ToString();
             }
@@ -760,7 +760,7 @@ namespace WelviVan.Views.MainApp.MainStudentPages.More.Settings
 
             string status = "Error";
 
-            if (SaveFamilyGradeAlertSettingsStatus.statusCode != null)
+            if (SaveFamilyGradeAlertSettingsStatus?.statusCode != null)
             {
                 status = SaveFamilyGradeAlertSettingsStatus.statusCode.ToString();
             }
